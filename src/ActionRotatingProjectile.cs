@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Holds settings only; it has no behaviour of its own.
+/// </summary>
+public class ActionRotatingProjectile : MonoBehaviour
+{
+    public int LeafCount = 50;
+    public float Duration = 1.5f;
+    public float Delay = 0.5f;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// True when a saved flag matches IsSet.
+/// </summary>
+[System.Serializable]
+public class BoolCondition : ScriptCondition
+{
+	public string VariableName;
+	public bool IsSet = true;
+	protected override bool EvaluateCondition()
+	{
+		return ProgressManager.Instance.GetBool(VariableName) == IsSet;
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class FinishCombatTrigger : ScriptTrigger {
+    public override void FinishCombat() {
+        Trigger();
+    }
+}

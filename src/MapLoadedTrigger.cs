@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class MapLoadedTrigger : ScriptTrigger {
+    public override void MapLoaded() {
+        Trigger();
+    }
+}

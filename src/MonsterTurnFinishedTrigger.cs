@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class MonsterTurnFinishedTrigger : ScriptTrigger {
+    public override void MonsterEndCombatTurn() {
+        Trigger();
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class PassiveManaOverload : PassiveSkill
+{
+	public float IncreaseValue = 0.2f;
+	/// <summary>
+	/// Runs after multipliers, so mana here is the final value: 100 mana at 0.2 adds 20 attack and
+	/// 20 magic.
+	/// </summary>
+	public override void OnCalculateStatsPostMultiplication(Monster monster)
+	{
+		var stats = monster.CurrentStats;
+		stats.attack += (int)Mathf.RoundToInt(stats.mana * IncreaseValue);
+		stats.magic += (int)Mathf.RoundToInt(stats.mana * IncreaseValue);
+		monster.CurrentStats = stats;
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class StartCombatScreenTrigger : ScriptTrigger {
+    public override void StartCombatScreen() {
+        Trigger();
+    }
+}

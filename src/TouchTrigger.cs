@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class TouchTrigger : ScriptTrigger {
+    public override void Touch() {
+        if (GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Exploring)) {
+            Trigger();
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Waits Duration seconds of game time, optionally as a cinematic.
+/// </summary>
+public class WaitAction : ScriptAction
+{
+	public float Duration = 1;
+	public bool Cinematic = true;
+
+	protected float startTime;
+
+	public override void StartNode(ScriptImpulse impulse)
+	{
+		startTime = Time.time;
+
+		if (Cinematic)
+			StartCinematic();
+	}
+
+	public override void Update()
+	{
+		if (Time.time >= startTime + Duration)
+		{
+			Finish();
+			if (Cinematic)
+				EndCinematic();
+		}
+	}
+}
