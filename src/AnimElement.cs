@@ -63,7 +63,7 @@ public class AnimElement : MonoBehaviour
     /// This clones the prefab and places it at targetPos. It keeps the prefab's local z as a depth
     /// offset and mirrors the clone on X when flip is set.
     /// </summary>
-    public static AnimElement PlayAnimElement(GameObject animElementGO, Vector3 targetPos, bool flip)
+    public static AnimElement PlayAnimElement(GameObject animElementGO, Vector3 targetPos, bool flip = false)
     {
         GameObject newAnimElementGo = Instantiate(animElementGO);
         AnimElement animElement = newAnimElementGo.GetComponent<AnimElement>();

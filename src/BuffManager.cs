@@ -234,7 +234,7 @@ public class BuffManager : MonoBehaviour
 		{
 			// Chill drains 20% of max mana on every stack applied, rounded. For example, MaxMana
 			// 55 gives 11.
-			monster.ModifyMana(-Mathf.RoundToInt(0.2f * monster.MaxMana));
+			monster.ModifyMana(-Mathf.RoundToInt(0.2f * monster.MaxMana), true);
 		}
 
 		if (OnDebuffAdded != null)

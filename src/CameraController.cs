@@ -151,7 +151,7 @@ public class CameraController : MonoBehaviour
         {
             // Before the Victory state, the camera frames a point midway between the two fighters,
             // raised by 64. After that, it centres on the player's combat position.
-            if (GameController.Instance.Combat.State.CurrentState.ID < GameCombat.CombatState.CombatStates.Victory)
+            if (GameController.Instance.Combat.State.CurrentState.ID < CombatController.CombatStates.VictoryScreen)
             {
                 pos = (PlayerController.Instance.CombatPosition + GameController.Instance.Combat.EnemyPos) / 2f + Vector3.up * 64f;
             }

@@ -63,7 +63,7 @@ class Chest : Interactable {
             BaseItem item = Item.GetComponent<BaseItem>();
             if (item != null) {
                 SFXController.Instance.PlaySFX(SFXGetReward, 0.5f, 1);
-                UIController.Instance.PopupController.ShowReceiveItem(item, Quantity);
+                UIController.Instance.PopupController.ShowReceiveItem(item, Quantity, true);
                 PlayerController.Instance.Inventory.AddItem(item, Quantity);
 
                 // Refreshes the key count, since the reward may be a key.

@@ -132,7 +132,7 @@ public class GameController : MonoBehaviour
     {
         ClearPlayerData();
         PlayerController.Instance.Gold = 100;
-        PlayerController.Instance.Monsters.AddMonsterByPrefab(PlayerStartMonster, keepModifiers: false);
+        PlayerController.Instance.Monsters.AddMonsterByPrefab(PlayerStartMonster, loadingSaveGame: false);
         PlayerController.Instance.Inventory.InitStartSetup();
     }
 
@@ -155,7 +155,7 @@ public class GameController : MonoBehaviour
 
         for (int i = 0; i < PlayerTestMonsters.Count; i++)
         {
-            Monster newMonster = PlayerController.Instance.Monsters.AddMonsterByPrefab(PlayerTestMonsters[i], keepModifiers: false);
+            Monster newMonster = PlayerController.Instance.Monsters.AddMonsterByPrefab(PlayerTestMonsters[i], loadingSaveGame: false);
             // The third test monster becomes the Familiar.
             if(i == 2)
             {
@@ -187,7 +187,7 @@ public class GameController : MonoBehaviour
                 for (int i = 0; i < Constants.ACTIVE_MONSTER_COUNT; i++)
                 {
 
-                    Monster newMonster = PlayerController.Instance.Monsters.AddMonsterByPrefab(DummyMonster, keepModifiers: false);
+                    Monster newMonster = PlayerController.Instance.Monsters.AddMonsterByPrefab(DummyMonster, loadingSaveGame: false);
                     newMonster.SetLevel(PlayerTestLevel);
                 }
             }

@@ -501,7 +501,7 @@ public class MenuList : MonoBehaviour
 		}
 	}
 
-	public void UpdateItemPositions(bool animate)
+	public void UpdateItemPositions(bool animate = false)
 	{
 		if (this.FixedItemPositions)
 		{

@@ -110,7 +110,7 @@ public class MonsterAI : MonoBehaviour
         HitsCount = 0;
         if (damage != null)
         {
-            float baseStat = damage.Type == ActionDamage.DamageType.Physical ? monster.BaseStats.attack : monster.BaseStats.magic;
+            float baseStat = damage.Type == EDamageType.Physical ? monster.BaseStats.attack : monster.BaseStats.magic;
             DamageScore = damage.DamageMultiplicator * damage.HitTimings.Count * baseStat;
             HitsCount = damage.HitTimings.Count;
         }

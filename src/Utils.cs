@@ -2,19 +2,19 @@ using UnityEngine;
 
 public static class Utils
 {
-    public static Vector3 VectorChangeX(Vector3 vec, float newX)
+    public static Vector3 VectorChangeX(this Vector3 vec, float newX)
     {
         vec.x = newX;
         return vec;
     }
 
-    public static Vector3 VectorChangeY(Vector3 vec, float newY)
+    public static Vector3 VectorChangeY(this Vector3 vec, float newY)
     {
         vec.y = newY;
         return vec;
     }
 
-    public static Vector3 VectorChangeZ(Vector3 vec, float newZ)
+    public static Vector3 VectorChangeZ(this Vector3 vec, float newZ)
     {
         vec.z = newZ;
         return vec;
@@ -123,7 +123,7 @@ public static class Utils
         return null;
     }
 
-    public static RaycastHit2D CheckForGround(Vector3 position, float upOffset)
+    public static RaycastHit2D CheckForGround(Vector3 position, float upOffset = 0f)
     {
         // The ray starts upOffset above the position so that ground at or slightly above the feet
         // is still hit. It reaches 256 units down.

@@ -1,0 +1,7 @@
+public enum AnimElementOverrideType
+{
+    ParticleDelay,
+    ParticleDuration,
+    ProjectileDuration,
+    ProjectileCurve
+}

@@ -1,0 +1,8 @@
+public enum EElement
+{
+    Neutral,
+    Fire,
+    Water,
+    Earth,
+    Wind
+}

@@ -1,0 +1,8 @@
+public enum EEncounterType
+{
+    Normal,
+    Champion,
+    ChampionChallenge,
+    InfinityArena,
+    GuaranteedEggDrop
+}

@@ -1,0 +1,11 @@
+public enum EStat
+{
+    Attack,
+    Magic,
+    Defense,
+    Health,
+    Mana,
+    ManaRegen,
+    CritChance,
+    CritDamage
+}

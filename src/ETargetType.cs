@@ -1,0 +1,9 @@
+public enum ETargetType
+{
+    SingleEnemy,
+    AllEnemies,
+    SingleAlly,
+    AllAllies,
+    DeadAlly,
+    Self
+}

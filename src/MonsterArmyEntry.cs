@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct MonsterArmyEntry
+{
+    public int Level;
+    public int Experience;
+}

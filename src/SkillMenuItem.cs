@@ -1,0 +1,21 @@
+// One passive skill row in the monster info popup: icon and name; a null skill hides the row.
+using UnityEngine;
+
+public class SkillMenuItem : MonoBehaviour
+{
+    public tk2dSprite Icon;
+    public tk2dTextMesh Name;
+
+    public PassiveSkill Skill { get; protected set; }
+
+    public void SetSkill(PassiveSkill skill)
+    {
+        Skill = skill;
+        gameObject.SetActive(skill != null);
+        if (skill != null)
+        {
+            Icon.SetSprite(skill.GetIcon());
+            Name.text = skill.GetName();
+        }
+    }
+}

@@ -1,0 +1,104 @@
+// Stand-in for the engine's AudioClip and AudioSource (UnityEngine): plays nothing, records what would play in AudioSource.Log.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        public int frequency { get; private set; }
+
+        // Seconds; 0 means unknown, and a source playing the clip does not stop by itself.
+        public float length { get; private set; }
+
+        public AudioClip(string name, int frequency = 44100, float length = 0f)
+        {
+            this.name = name;
+            this.frequency = frequency;
+            this.length = length;
+        }
+    }
+
+    public class AudioSource : MonoBehaviour
+    {
+        // "play <clip>", "oneshot <clip>", "stop <clip>", "pause <clip>", "unpause <clip>", "snapshot <name>"; cleared on EngineLoop.ResetAll.
+        public static List<string> Log = new List<string>();
+
+        static AudioSource()
+        {
+            EngineLoop.ResetAll += () => Log.Clear();
+        }
+
+        public AudioClip clip;
+        public float pitch = 1f;
+
+        private bool playing;
+        private bool paused;
+        private float samples;
+
+        public bool isPlaying { get { return playing && !paused; } }
+
+        public int timeSamples
+        {
+            get { return (int)samples; }
+            set { samples = value; }
+        }
+
+        public void Play()
+        {
+            if (playing)
+            {
+                samples = 0f;
+            }
+            playing = true;
+            paused = false;
+            Log.Add("play " + NameOf(clip));
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            Log.Add("oneshot " + NameOf(clip));
+        }
+
+        public void Stop()
+        {
+            playing = false;
+            paused = false;
+            samples = 0f;
+            Log.Add("stop " + NameOf(clip));
+        }
+
+        public void Pause()
+        {
+            paused = true;
+            Log.Add("pause " + NameOf(clip));
+        }
+
+        public void UnPause()
+        {
+            if (paused)
+            {
+                paused = false;
+                Log.Add("unpause " + NameOf(clip));
+            }
+        }
+
+        private void Update()
+        {
+            if (!isPlaying || clip == null)
+            {
+                return;
+            }
+            samples += Time.unscaledDeltaTime * clip.frequency * pitch;
+            if (clip.length > 0f && samples >= clip.length * clip.frequency)
+            {
+                playing = false;
+                samples = 0f;
+            }
+        }
+
+        internal static string NameOf(Object o)
+        {
+            return o != null ? o.name : "none";
+        }
+    }
+}
