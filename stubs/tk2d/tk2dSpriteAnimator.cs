@@ -38,8 +38,18 @@ public class tk2dSpriteAnimator : MonoBehaviour
     public tk2dSpriteAnimation Library;
     // Clip of the library that Play() and PlayFromFrame(int) start when none was played yet.
     public int defaultClipId;
+    // Set in the scene or prefab: the default clip starts when the animator starts.
+    public bool playAutomatically;
 
     public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
+
+    private void Start()
+    {
+        if (playAutomatically && currentClip == null)
+        {
+            Play();
+        }
+    }
 
     private tk2dSpriteAnimationClip currentClip;
     private int currentFrame;
