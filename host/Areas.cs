@@ -25,6 +25,7 @@ public static partial class Scenes
         Wall("Floor", width / 2, 8, width, 16);
         Wall("LeftWall", -8, height / 2, 16, height);
         Wall("RightWall", width + 8, height / 2, 16, height);
+        area.Build?.Invoke();
     }
 
     static BoxCollider2D Wall(string name, float x, float y, float width, float height)

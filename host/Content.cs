@@ -9,6 +9,8 @@ public class Area
 {
     public MapData Data;
     public Vector3 Spawn;
+    // Makes the area's own objects (NPCs, chests, transitions...) when the scene loads.
+    public System.Action Build;
 }
 
 public static partial class Content
@@ -60,7 +62,19 @@ public static partial class Content
         BuildItems();
         BuildMonsters();
         BuildAreas();
+        BuildStoryAreas();
+        BuildInteractContent();
+        BuildCombatContent();
+        BuildMenuContent();
+        BuildWorldContent();
     }
+
+    // Each job's content, in a file of its own.
+    static partial void BuildStoryAreas();
+    static partial void BuildInteractContent();
+    static partial void BuildCombatContent();
+    static partial void BuildMenuContent();
+    static partial void BuildWorldContent();
 
     public static GameObject Prefab(string name)
     {
