@@ -229,7 +229,7 @@ public static partial class Content
         stronghold.BGM = Make.Clip("KeeperStronghold");
         Resources.Register("MapAreas/" + stronghold.name, stronghold.gameObject);
 
-        AddArea("KeeperStronghold_ChampionChallenge", stronghold, new Vector2(0, 0), new Vector2(1, 1), new Vector3(240, 40, 0));
+        AddArea("KeeperStronghold_ChampionChallenge", stronghold, new Vector2(0, 0), new Vector2(4, 1), new Vector3(240, 40, 0));
     }
 
     static Area AddArea(string scene, MapArea mapArea, Vector2 position, Vector2 size, Vector3 spawn)
