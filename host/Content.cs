@@ -66,6 +66,7 @@ public static partial class Content
         BuildInteractContent();
         BuildCombatContent();
         BuildMenuContent();
+        BuildTradeContent();
         BuildWorldContent();
     }
 
@@ -74,6 +75,7 @@ public static partial class Content
     static partial void BuildInteractContent();
     static partial void BuildCombatContent();
     static partial void BuildMenuContent();
+    static partial void BuildTradeContent();
     static partial void BuildWorldContent();
 
     public static GameObject Prefab(string name)
