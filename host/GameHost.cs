@@ -37,6 +37,8 @@ public class GameHost
         // The game's own static left over from an earlier start in this process.
         GameController.CameFromScene = null;
         Debug.isDebugBuild = debug;
+        // The engine's runtime gives $HOME as the documents folder on Linux (.NET gives "" without $HOME/Documents).
+        Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Environment.GetEnvironmentVariable("HOME"));
 
         Content.Build();
         Scenes.Register();

@@ -33,12 +33,14 @@ public static partial class Scenes
         game.SFX = BuildSFX(game);
         game.Prefabs = Make.Go("Prefabs", game).AddComponent<Prefabs>();
         game.Prefabs.SelectionArrow = Content.SelectionArrow;
+        Content.FillCombatPrefabs(game.Prefabs);
         game.ProgressManager = Make.Go("ProgressManager", game).AddComponent<ProgressManager>();
         game.WorldData = Make.Go("WorldData", game).AddComponent<WorldData>();
         game.WorldData.Maps = new List<MapData>(Content.Maps);
         game.WorldData.Referenceables = new List<Referenceable>(Content.Referenceables);
         game.WorldData.ReferenceableCounter = Content.Referenceables.Count;
         game.SaveGameManager = Make.Go("SaveGameManager", game).AddComponent<SaveGameManager>();
+        Content.SetSaveChampions(game.SaveGameManager);
         game.GlobalScript = Make.Go("GlobalScript", game).AddComponent<ScriptOwner>();
 
         game.Camera = BuildCamera();

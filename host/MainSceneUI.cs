@@ -69,6 +69,7 @@ public static partial class Scenes
         popup.Egg = Make.Sprite<tk2dSprite>(popup, "Egg", 0, 0);
         popup.Monster = Make.Sprite<tk2dSprite>(popup, "Monster", 0, 0);
         popup.MonsterAnimator = popup.Monster.gameObject.AddComponent<tk2dSpriteAnimator>();
+        popup.EggBreaksParticleEffect = Content.Effect;
         popup.HatchRequestBoxSize = new Vector2(220, 120);
         popup.MinBoxSize = new Vector2(220, 60);
         return popup;
@@ -80,7 +81,8 @@ public static partial class Scenes
         Frame(trade, out trade.Background, out trade.Header);
         trade.Title = Make.Text(trade.Header, "Title", 0, 0);
         trade.Gold = Make.Text(trade, "Gold", 60, 70);
-        trade.MenuList = Make.List(trade, "MenuList", 0, 0, Content.ListItem);
+        // The screen closes with its list.
+        trade.MenuList = Make.ListOn(trade.gameObject, Content.ListItem, 5, Make.Go("Items", trade));
         trade.ItemTooltip = Tooltip(trade, "ItemTooltip", 0, -110);
 
         var popup = Make.Go("TradePopup", trade, 0, 0).AddComponent<TradePopup>();
@@ -100,7 +102,7 @@ public static partial class Scenes
     {
         var upgrade = Make.Go("UpgradeMenu", ui).AddComponent<UpgradeMenu>();
         Frame(upgrade, out upgrade.Background, out upgrade.Header);
-        upgrade.ItemList = Make.List(upgrade, "ItemList", -60, 0, Content.ListItem);
+        upgrade.ItemList = Make.List(upgrade, "ItemList", -60, 0, Content.UpgradeItem);
         var materials = Make.Go("Materials", upgrade, 100, 0);
         upgrade.MaterialBackground = Make.Sliced(materials.transform, "Background", 140, 80);
         upgrade.MaterialHeader = Make.Tiled(materials.transform, "Header", 134, 12, 0, 34);
@@ -109,6 +111,7 @@ public static partial class Scenes
         upgrade.UpgradeTooltip = Tooltip(upgrade, "UpgradeTooltip", 80, -110);
         upgrade.ArrowContainer = Make.Go("Arrows", upgrade, 0, -110);
         upgrade.Arrows = new List<tk2dSprite> { Make.Sprite<tk2dSprite>(upgrade.ArrowContainer.transform, "Arrow") };
+        upgrade.Arrows[0].gameObject.AddComponent<PositionTween>().Init(Vector3.zero, new Vector3(4, 0, 0), 0.5f, PositionTween.Type.PulseEndless);
         return upgrade;
     }
 
@@ -117,7 +120,8 @@ public static partial class Scenes
         var popup = Make.Go("MultiChoicePopup", ui).AddComponent<MultiChoicePopup>();
         Frame(popup, out popup.Background, out popup.Header);
         popup.Title = Make.Text(popup.Header, "Title", 0, 0);
-        popup.MenuList = Make.List(popup, "MenuList", 0, -10, Content.ListItem);
+        // The popup shows itself only through its list (Close just closes the list), so both sit on one object.
+        popup.MenuList = Make.ListOn(popup.gameObject, Content.ListItem, 5, Make.Go("Items", popup, 0, -10));
         return popup;
     }
 
@@ -133,9 +137,12 @@ public static partial class Scenes
 
     static ChampionChallengeMenu BuildChampionChallenge(UIController ui)
     {
-        var menu = Make.Go("ChampionChallenge", ui).AddComponent<ChampionChallengeMenu>();
+        // The list first: its Start (which readies its selection arrows) must run before the menu's Start hides the object.
+        var go = Make.Go("ChampionChallenge", ui);
+        var list = Make.ListOn(go, Content.ChampionItem, 5, Make.Go("Items", go.transform));
+        var menu = go.AddComponent<ChampionChallengeMenu>();
+        menu.MenuList = list;
         Frame(menu, out menu.Background, out menu.Header);
-        menu.MenuList = Make.ListOn(menu.gameObject, Content.ChampionItem, 5, Make.Go("Items", menu));
         return menu;
     }
 
@@ -154,7 +161,7 @@ public static partial class Scenes
         var manaBars = new ManaBar[3];
         for (int i = 0; i < 3; i++)
         {
-            portraits[i] = Make.Go("Portrait" + (i + 1), combat.Menu, -60 + i * 60, 34).AddComponent<MonsterPortrait>();
+            portraits[i] = Content.Portrait(Make.Go("Portrait" + (i + 1), combat.Menu, -60 + i * 60, 34));
             manaBars[i] = Make.Fill(Make.Go("ManaBar" + (i + 1), combat.Menu, -60 + i * 60, 26).AddComponent<ManaBar>());
         }
         Make.Set(combat.Menu, "monsterPortraits", portraits);
@@ -188,7 +195,7 @@ public static partial class Scenes
         combat.MonsterInfo = Make.Go("MonsterInfo", combat, 100, 40).AddComponent<MonsterInfo>();
         combat.MonsterInfo.Background = Make.Tiled(combat.MonsterInfo, "Background", 160, 80);
         combat.MonsterInfo.Stats = StatsView(combat.MonsterInfo, -40, 0);
-        combat.MonsterInfo.MonsterPortrait = Make.Go("Portrait", combat.MonsterInfo, -60, 20).AddComponent<MonsterPortrait>();
+        combat.MonsterInfo.MonsterPortrait = Content.Portrait(Make.Go("Portrait", combat.MonsterInfo, -60, 20));
         combat.MonsterInfo.SkillsRoot = Make.Go("Skills", combat.MonsterInfo, 30, 10);
         combat.MonsterInfo.SkillInfoPrefab = Content.SkillInfo;
         Make.Fill(combat.MonsterInfo, 30);
@@ -297,6 +304,8 @@ public static partial class Scenes
             equipment.InventoryItems.Add(item);
         }
         equipment.InventoryEquipment = Make.List(equipment, "Inventory", 100, -20, Content.ListItem);
+        // The list's own background, sized by the menu to its entries.
+        equipment.InventoryEquipment.gameObject.AddComponent<tk2dSlicedSprite>();
         equipment.InventoryHeader = Make.Tiled(equipment.InventoryEquipment, "Header", 140, 12, 0, 50);
         equipment.InventoryBorderSize = new Vector2(6, 20);
         equipment.ItemTooltip = Tooltip(equipment, "ItemTooltip", 0, -110);

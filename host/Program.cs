@@ -38,12 +38,44 @@ public static class Program
         return 0;
     }
 
+    static int heard;
+
     static void Print(List<string> screen)
     {
         Console.WriteLine();
+        // What the audio stand-in played since the last screen.
+        for (; heard < UnityEngine.AudioSource.Log.Count; heard++)
+        {
+            Console.WriteLine("\u266a " + UnityEngine.AudioSource.Log[heard]);
+        }
         foreach (string text in screen)
         {
             Console.WriteLine(text);
         }
+        PrintMap();
+    }
+
+    // The map screen draws only tiles: name the explored cells it shows ("T" where a teleporter is).
+    static void PrintMap()
+    {
+        MapMenu map = UIController.Instance != null ? UIController.Instance.IngameMenu.Map : null;
+        if (map == null || !map.gameObject.activeInHierarchy || map.transform.localScale.x < 0.01f)
+        {
+            return;
+        }
+        var cells = new List<string>();
+        foreach (MinimapEntry entry in PlayerController.Instance.Minimap.Entries)
+        {
+            for (int i = 0; i < entry.Explored.Length; i++)
+            {
+                int x = i % (int)entry.MapData.Size.x, y = i / (int)entry.MapData.Size.x;
+                bool teleporter = entry.MapData.HasTeleporter && entry.MapData.TeleporterPos == new UnityEngine.Vector2(x, y);
+                if (entry.Explored[i])
+                {
+                    cells.Add(entry.MapData.SceneName + " " + x + "," + y + (teleporter ? " T" : ""));
+                }
+            }
+        }
+        Console.WriteLine("\u25a6 map: " + string.Join(" | ", cells));
     }
 }

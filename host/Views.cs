@@ -14,8 +14,11 @@ public static partial class Scenes
         ui.NameMenu.MenuList = Make.List(ui.NameMenu, "Letters", 0, -20, Content.TextItem, 8);
         Make.Fill(ui.NameMenu, 100);
 
-        ui.MonsterArmy = Make.Go("MonsterArmy", ui).AddComponent<MonsterArmyMenu>();
-        ui.MonsterArmy.MenuList = Make.List(ui.MonsterArmy, "MenuList", 0, 0, Content.ListItem);
+        // The list first: its Start must run before the menu's Start hides the object.
+        var army = Make.Go("MonsterArmy", ui);
+        var armyList = Make.List(army.transform, "MenuList", 0, 0, Content.ListItem);
+        ui.MonsterArmy = army.AddComponent<MonsterArmyMenu>();
+        ui.MonsterArmy.MenuList = armyList;
         Make.Fill(ui.MonsterArmy, 90);
 
         CombatUIController combat = ui.CombatUI;
@@ -28,9 +31,10 @@ public static partial class Scenes
         menu.Summary = BuildPartySummary(menu.MainMenuRoot.transform);
         menu.InventoryTargetSelector = Make.Go("InventoryTargetSelector", menu).AddComponent<InventoryTargetSelector>();
         var selector = menu.InventoryTargetSelector;
-        selector.Header = Make.Text(selector, "Header", 0, 110);
         selector.SFXUseItem = Make.Clip("UseItem");
         selector.MenuList = Make.List(selector, "MenuList", 0, 0, null, 2);
+        // Inside the list, so it closes with it.
+        selector.Header = Make.Text(selector.MenuList, "Header", 0, 110);
         selector.Summaries = Summaries(selector.MenuList);
         selector.FoodTooltip = Make.Go("FoodTooltip", selector, 0, -110).AddComponent<FoodTooltip>();
         selector.FoodTooltip.Background = Make.Tiled(selector.FoodTooltip, "Background", 200, 50);
@@ -67,7 +71,8 @@ public static partial class Scenes
         party.Background = Make.Sliced(party.Root.transform, "Background", 400, 140);
         party.MenuList = Make.List(party.Root.transform, "MenuList", 0, 10, null, 2);
         party.Summaries = Summaries(party.MenuList);
-        party.MonsterButtonRoot = Make.Go("MonsterButtons", party.Root.transform, -180, -60);
+        // Inside the list, so the reserve buttons close with it.
+        party.MonsterButtonRoot = Make.Go("MonsterButtons", party.MenuList, -180, -70);
         party.MonsterButtonPrefab = Content.MonsterButton;
         // Inside the list, so it closes with it.
         party.PlayerSummary = Make.Fill(Make.Go("PlayerSummary", party.MenuList, 0, 100).AddComponent<PlayerSummary>());
@@ -89,6 +94,7 @@ public static partial class Scenes
         for (int i = 0; i < 6; i++)
         {
             var go = Make.Go("MonsterCard" + (i + 1), start.MenuList, -150 + (i % 3) * 60, 40 - (i / 3) * 90);
+            go.AddComponent<ColorTweenOverwriter>();
             var card = go.AddComponent<MonsterStartCombatSummary>();
             card.MenuItem = Make.Item<MenuListItem>(go, "", 56, 80);
             card.Root = Make.Go("Root", card);
@@ -99,6 +105,7 @@ public static partial class Scenes
             card.InactiveBackgroundColor = new Color(0.3f, 0.3f, 0.3f);
             Make.Fill(card, 30);
             card.MonsterAnimator = card.MonsterSprite.gameObject.AddComponent<tk2dSpriteAnimator>();
+            card.MenuItem.boundingSprite = card.Background;
             start.MonsterCards.Add(card);
         }
         start.EnemyCards = new List<EnemyStartCombatSummary>();
@@ -107,7 +114,7 @@ public static partial class Scenes
             var card = Make.Go("EnemyCard" + (i + 1), start, 150, 80 - i * 70).AddComponent<EnemyStartCombatSummary>();
             card.Root = Make.Go("Root", card);
             card.SkillsRoot = Make.Go("Skills", card, 40, 0);
-            card.PassivePrefab = Content.SkillInfo;
+            card.PassivePrefab = Content.Effect;
             card.BaseStats = StatsView(card, -20, 0);
             Make.Fill(card, 24);
             card.MonsterAnimator = card.MonsterSprite.gameObject.AddComponent<tk2dSpriteAnimator>();

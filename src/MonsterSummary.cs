@@ -23,8 +23,9 @@ public class MonsterSummary : MonsterMenuItem
         {
             text.text = monster.Name;
             Level.text = "Lvl " + monster.Level;
-            Health.text = "HP " + monster.CurrentHealth + "/" + monster.MaxHealth;
-            Mana.text = "MP " + monster.CurrentMana + "/" + monster.MaxMana;
+            // Every combat starts at full health and mana, so outside one only the maximum counts.
+            Health.text = "HP " + monster.MaxHealth;
+            Mana.text = "MP " + monster.MaxMana;
         }
         else
         {

@@ -164,7 +164,9 @@ public class RandomMonsterEncounters : MonoBehaviour
             {
                 // pick this pack
                 List<Monster> enemies = CombatController.Instance.SetupEnemies(entry, enemyPos, true, false);
-                CombatController.Instance.StartCombat(playerPos, enemyPos, enemies, null);
+                MonsterEncounter encounter = GetComponent<MonsterEncounter>() ?? gameObject.AddComponent<MonsterEncounter>();
+                encounter.AutoStart = false;
+                CombatController.Instance.StartCombat(playerPos, enemyPos, enemies, encounter);
 
                 return;
             }

@@ -161,6 +161,7 @@ public class SaveGameManager : MonoBehaviour
         ss.AddSurrogate(typeof(LootBox), new StreamingContext(StreamingContextStates.All), referenceableSS);
         ss.AddSurrogate(typeof(LevelBadge), new StreamingContext(StreamingContextStates.All), referenceableSS);
         ss.AddSurrogate(typeof(Monster), new StreamingContext(StreamingContextStates.All), referenceableSS);
+        ss.AddSurrogate(typeof(BaseItem), new StreamingContext(StreamingContextStates.All), referenceableSS);
         ss.AddSurrogate(typeof(MapData), new StreamingContext(StreamingContextStates.All), mapdataSS);
 
         bf.SurrogateSelector = ss;

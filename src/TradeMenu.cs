@@ -92,6 +92,7 @@ public class TradeMenu : MonoBehaviour
       foreach (InventoryItem item in itemList)
       {
          MenuListItem menuItem = MenuList.AddDisplayable(item);
+         menuItem.SetDisabled(false);
          // Sell price is half the item price, integer division: a price of 15 shows 7.
          menuItem.InfoText.text = "x" + item.Quantity + " - " + (item.Item.Price / 2) + GameDefines.FormatTextAsGold("G");
       }

@@ -1,0 +1,206 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public abstract class CombatPlay : Play
+{
+    protected CombatController Combat => CombatController.Instance;
+    protected bool InCombat => GameController.Instance.GameState.State.IsState(GameStateManager.GameStates.Combat);
+
+    protected Monster Party(string name) => PlayerController.Instance.Monsters.Active.First(m => m.Name == name);
+
+    // Walks into the encounter left of the spawn and picks the three fighters in list order.
+    protected void StartEncounterCombat()
+    {
+        Game.Start(true);
+        Keys("left 30", "wait 60", "confirm", "down", "confirm", "down", "confirm", "wait 60");
+    }
+}
+
+public class CombatTests : CombatPlay
+{
+
+    [Fact]
+    public void TouchingTheEncounterStartsCombatWithThePickedFighters()
+    {
+        Game.Start(true);
+        Keys("left 30");
+        Assert.True(InCombat);
+        Assert.Equal(new[] { "Bramble Imp", "Training Dummy" }, Combat.Enemies.Select(m => m.Name));
+        Assert.All(Combat.Enemies, m => Assert.Equal(3, m.Level));
+
+        Keys("wait 60");
+        Assert.Contains("Lvl 3 Bramble Imp", Game.Screen());
+        Assert.Contains("> Stone Turtle", Game.Screen());
+        Keys("confirm", "down");
+        Assert.Contains("  1. Stone Turtle", Game.Screen());
+        Keys("confirm", "down", "confirm", "wait 60");
+        Assert.Equal(new[] { "Stone Turtle", "Wind Sprite", "Ember Pup" }, Combat.PlayerMonsters.Select(m => m.Name));
+        Assert.True(Combat.IsPlayerTurn);
+        Assert.Same(Combat.PlayerMonsters[0], Combat.CurrentMonster);
+        Assert.Contains("> Slash", Game.Screen());
+        Assert.Contains("  Guard", Game.Screen());
+    }
+
+    [Fact]
+    public void RandomEncounterCombatRunsToItsEnd()
+    {
+        Game.Start(true);
+        Keys("1", "right 40", "interact", "wait 20", "left", "confirm", "wait 60");
+        Assert.Equal("MountainPath_North1", GameController.Instance.CurrentSceneName);
+        for (int i = 0; i < 20 && !InCombat; i++)
+        {
+            Keys(i % 2 == 0 ? "right 90" : "left 90");
+        }
+        Assert.True(InCombat);
+        Assert.Equal(EEncounterType.Normal, Combat.CurrentEncounter.EncounterType);
+        Keys("wait 60", "confirm", "down", "confirm", "down", "confirm", "wait 60", "o", "wait 60");
+        Assert.Contains("Stars 5/5", Game.Screen());
+        Keys("confirm", "wait 30", "confirm", "wait 30", "confirm", "wait 30", "confirm", "wait 60");
+        Assert.True(GameController.Instance.GameState.State.IsState(GameStateManager.GameStates.Exploring));
+        Assert.Null(Combat.CurrentEncounter);
+    }
+
+    [Fact]
+    public void PlayerTurnRunsSkillsLowerLevelsAndItems()
+    {
+        Game.Start(true);
+        // The debug key I grants the cheat items, the Healing Tonic among them.
+        Keys("i", "left 30", "wait 60", "confirm", "down", "confirm", "down", "confirm", "wait 60");
+        Monster imp = Combat.Enemies[0];
+        // Enemy Info shows the enemy's panel until cancelled.
+        Keys("left", "down", "down", "confirm", "wait 10");
+        Assert.True(Combat.TargetSelector.IsEnemyInfo);
+        Assert.Contains("250/250", Game.Screen());
+        Keys("cancel", "right", "up", "confirm", "confirm", "wait 40");
+        int slashed = imp.MaxHealth - imp.CurrentHealth;
+        Assert.True(slashed > 0);
+        Assert.Contains(slashed.ToString(), Game.Screen());
+        Keys("wait 50");
+        Assert.Equal(1, Combat.ComboMeter.HitCounter);
+
+        // The level button opens the lower levels of Bolt; level 1 costs 4 mana, not 12.
+        // Holding the buff info key over Rally explains its buff.
+        Keys("down");
+        Rewired.ReInput.players.GetPlayer(0).SetButton("BuffInfo", true);
+        Game.Wait(5);
+        Assert.Contains("might", Game.Screen());
+        Rewired.ReInput.players.GetPlayer(0).SetButton("BuffInfo", false);
+        Keys("up");
+        Monster sprite = Party("Wind Sprite");
+        int mana = sprite.CurrentMana;
+        Keys("interact");
+        Assert.True(CombatUIController.Instance.LevelSelect.IsOpen);
+        Keys("down", "confirm", "wait 5", "confirm", "wait 90");
+        Assert.Equal(mana - 4, sprite.CurrentMana);
+        Assert.True(imp.MaxHealth - imp.CurrentHealth > slashed);
+
+        // The pup takes the Healing Tonic from the items and gives it to the hurt sprite.
+        sprite.CurrentHealth = 50;
+        Keys("left", "down", "confirm", "wait 10");
+        Assert.Contains("> Healing Tonic", Game.Screen());
+        Keys("confirm", "wait 5", "right", "confirm", "wait 90");
+        Assert.Equal(110, sprite.CurrentHealth);
+        Assert.Equal(0, PlayerController.Instance.Inventory.GetItemQuantity(Content.CombatPotion.GetComponent<BaseItem>()));
+    }
+
+    [Fact]
+    public void EnemyTurnFollowsThePartyAndUpkeepTicksAtTurnStart()
+    {
+        StartEncounterCombat();
+        Monster imp = Combat.Enemies[0];
+        Monster sprite = Party("Wind Sprite");
+        Monster pup = Party("Ember Pup");
+        // Each fighter attacks; then the enemies act and the party's next turn begins with upkeep.
+        Keys("confirm", "confirm", "wait 90", "confirm", "confirm", "wait 90", "confirm", "confirm", "wait 90");
+        Assert.False(Combat.IsPlayerTurn);
+        sprite.BuffManager.AddDebuff(BuffManager.DebuffType.Poison);
+        int spriteHealth = sprite.CurrentHealth;
+        int pupMana = pup.CurrentMana;
+        Keys("wait 300");
+        Assert.True(Combat.IsPlayerTurn);
+        Assert.True(imp.CurrentMana < imp.MaxMana || Combat.PlayerMonsters.Any(m => m.CurrentHealth < m.MaxHealth));
+        Assert.True(sprite.CurrentHealth < spriteHealth);
+        Assert.Equal(pupMana + pup.ManaRegeneration, pup.CurrentMana);
+    }
+
+    [Fact]
+    public void DamageFollowsDefenceAndCritsMultiplyIt()
+    {
+        StartEncounterCombat();
+        Monster turtle = Combat.CurrentMonster;
+        Monster imp = Combat.Enemies[0];
+        BaseAction slash = turtle.SkillManager.Actions[0];
+        int estimate = slash.GetComponent<ActionDamage>().PrecalculateDamage(slash, turtle, imp, imp);
+        float defence = (float)imp.CurrentStats.defense / ((imp.Level + 12) * 5 + imp.CurrentStats.defense);
+        Assert.Equal(Mathf.RoundToInt(turtle.CurrentStats.attack * 1.25f * 0.97f * (1 - defence)), estimate);
+
+        // A passive of +100% crit chance makes every hit a crit of 1.5 times the rolled damage.
+        var sure = new GameObject("Sure Crit").AddComponent<PassiveImproveStat>();
+        sure.Stat = EStat.CritChance;
+        sure.Value = 1f;
+        turtle.SkillManager.Passives.Add(sure);
+        Keys("confirm", "confirm", "wait 90");
+        int dealt = imp.MaxHealth - imp.CurrentHealth;
+        Assert.InRange(dealt, estimate * 1.5f - 1, estimate * 1.5f * 1.03f / 0.97f + 1);
+    }
+
+    [Fact]
+    public void ShieldsAbsorbFirstAndBuffsAndDebuffsDoNotStack()
+    {
+        StartEncounterCombat();
+        Monster imp = Combat.Enemies[0];
+        int health = imp.CurrentHealth;
+        imp.Shield = 30;
+        imp.Hit(10, false, EElement.Neutral, 0f);
+        Assert.Equal((health, 20), (imp.CurrentHealth, imp.Shield));
+        imp.Hit(50, false, EElement.Neutral, 0f);
+        Assert.Equal((health - 30, 0), (imp.CurrentHealth, imp.Shield));
+
+        // Guard gives the turtle its shield through the action pipeline.
+        Monster turtle = Combat.CurrentMonster;
+        Keys("down", "confirm", "wait 90");
+        Assert.Equal(40 + turtle.CurrentStats.defense, turtle.Shield);
+
+        Monster pup = Party("Ember Pup");
+        float attack = pup.BuffManager.GetAttackDamageMultiplier(EDamageType.Physical);
+        pup.BuffManager.AddBuff(BuffManager.BuffType.Might);
+        float might = pup.BuffManager.GetAttackDamageMultiplier(EDamageType.Physical);
+        pup.BuffManager.AddBuff(BuffManager.BuffType.Might);
+        Assert.True(might > attack);
+        Assert.Equal(might, pup.BuffManager.GetAttackDamageMultiplier(EDamageType.Physical));
+
+        // Hex casts two poisons, but without a passive that raises the cap only one stack lands.
+        Keys("down", "down", "confirm", "wait 5", "confirm", "wait 90");
+        Assert.Equal(1, imp.BuffManager.GetDebuffStackCount(BuffManager.DebuffType.Poison));
+    }
+
+    [Fact]
+    public void EnemyAiPaysForItsSkillAndHealsOnlyHurtAllies()
+    {
+        StartEncounterCombat();
+        Monster imp = Combat.Enemies[0];
+        Monster dummy = Combat.Enemies[1];
+        string Pick()
+        {
+            imp.AI.ResetAI();
+            Combat.MonsterAI.ActionPool.Clear();
+            return imp.AI.PickAction().Name;
+        }
+
+        imp.CurrentMana = 0;
+        Assert.All(Enumerable.Range(0, 20).Select(_ => Pick()), name => Assert.Contains(name, new[] { "Slash", "Attack" }));
+
+        imp.CurrentMana = imp.MaxMana;
+        Assert.DoesNotContain("Mend", Enumerable.Range(0, 20).Select(_ => Pick()));
+
+        dummy.CurrentHealth = 1;
+        string picked = "";
+        for (int i = 0; i < 50 && picked != "Mend"; i++)
+        {
+            picked = Pick();
+        }
+        Assert.Equal("Mend", picked);
+        Assert.True(dummy.AI.WillReceiveHeal);
+    }
+}
