@@ -85,6 +85,21 @@ public class GameHost
         }
     }
 
+    // A screen slid away from the camera's view is not seen.
+    static bool InView(Vector3 position)
+    {
+        GameObject cam = GameObject.FindWithTag("MainCamera");
+        if (cam == null)
+        {
+            return true;
+        }
+        tk2dCamera view = cam.GetComponent<tk2dCamera>();
+        Rect extents = view.ScreenExtents;
+        Vector3 offset = position - cam.transform.position;
+        return offset.x >= extents.x / view.ZoomFactor && offset.x <= (extents.x + extents.width) / view.ZoomFactor
+            && offset.y >= extents.y / view.ZoomFactor && offset.y <= (extents.y + extents.height) / view.ZoomFactor;
+    }
+
     // A mesh scaled to nothing on x or y (a closed or opening screen) is not drawn.
     static bool Flat(Transform transform)
     {
@@ -105,7 +120,7 @@ public class GameHost
     {
         return UnityEngine.Object.FindObjectsOfType(typeof(tk2dTextMesh))
             .Cast<tk2dTextMesh>()
-            .Where(t => t.gameObject.activeInHierarchy && t.color.a > 0.01f && !string.IsNullOrWhiteSpace(t.text) && !Flat(t.transform))
+            .Where(t => t.gameObject.activeInHierarchy && t.color.a > 0.01f && !string.IsNullOrWhiteSpace(t.text) && !Flat(t.transform) && InView(t.transform.position))
             .OrderByDescending(t => Mathf.Round(t.transform.position.y))
             .ThenBy(t => t.transform.position.x)
             .Select(t => Mark(t, Regex.Replace(t.text, @"\^C[0-9A-Fa-f]{8}|\^c[0-9A-Fa-f]{4}", "")))

@@ -25,6 +25,7 @@ public class ExpScreen : MonoBehaviour
         state.GetState(States.AddExp).UpdateFunction = AddExp;
         state.GetState(States.AddExp).FollowUpState = States.Idle;
         state.GetState(States.Closing).StateDefaultDuration = 0.2f;
+        state.GetState(States.Closing).TimeoutFunction = ClosingStateTimeout;
     }
 
 	void Start ()

@@ -37,6 +37,7 @@ public class CombatEndTests : CombatPlay
         Assert.Contains("Lvl 11", Game.Screen());
         Keys("confirm", "wait 60");
         Assert.True(Exploring);
+        Assert.False(UIController.Instance.CombatUI.ExpScreen.gameObject.activeSelf);
         Assert.True(ProgressManager.Instance.ContainsRecentEncounter("KeeperStronghold_ChampionChallenge", encounter.ID));
         Assert.All(enemies, m => Assert.True(m == null));
         Keys("left 20");
