@@ -61,12 +61,7 @@ public static partial class Content
         GameObject hex = Skill("Hex", 6, ETargetType.SingleEnemy);
         var debuff = hex.AddComponent<ActionDebuff>();
         debuff.Debuffs = new List<BuffManager.DebuffType> { BuffManager.DebuffType.Poison, BuffManager.DebuffType.Poison };
-        var hide = Add(Prefab("Thick Hide").AddComponent<PassiveImproveStat>());
-        hide.Name = "Thick Hide";
-        hide.Icon = "icon_hide";
-        hide.Description = "+2 defense.";
-        hide.Stat = EStat.Defense;
-        hide.Value = 2;
+        var hide = ImproveStat("Thick Hide", "icon_hide", "+2 defense.", EStat.Defense, 2);
 
         turtle.BaseSkills.Add(guard);
         sprite.BaseSkills[0] = bolt2;
@@ -74,6 +69,10 @@ public static partial class Content
         sprite.BaseSkills.Add(hex);
         pup.BaseSkills.Add(mend);
         pup.BaseSkills.Add(hide.gameObject);
+        // Base actions stand in tier 1 of a tree too: a loaded game learns its actions from the trees.
+        turtle.GetComponent<SkillTree>().Tier1Skills.Add(guard);
+        sprite.GetComponent<SkillTree>().Tier1Skills.AddRange(new[] { bolt2, rally, hex });
+        pup.GetComponent<SkillTree>().Tier1Skills.Add(mend);
 
         // An enemy with a damage skill, a poison and a heal for its AI to choose between.
         EnemyMonster = Monster("Bramble Imp", 3, 2, 3, 2, 3, slash);
@@ -145,5 +144,17 @@ public static partial class Content
         heal.HealAmount = amount;
         heal.ScaleMagic = scaleMagic;
         heal.HealTimings = new List<float> { 0.2f };
+    }
+
+    // A passive skill that raises one stat.
+    static PassiveImproveStat ImproveStat(string name, string icon, string description, EStat stat, int value)
+    {
+        var passive = Add(Prefab(name).AddComponent<PassiveImproveStat>());
+        passive.Name = name;
+        passive.Icon = icon;
+        passive.Description = description;
+        passive.Stat = stat;
+        passive.Value = value;
+        return passive;
     }
 }

@@ -95,6 +95,13 @@ public static partial class Content
         from.GetConnections(slot).Add(to);
     }
 
+    // An NPC's script: Interact runs the action.
+    static void InteractScript(GameObject npc, ScriptNode action)
+    {
+        action.GetConnections(0);
+        Make.Set(npc.AddComponent<ScriptOwner>(), "nodes", new List<ScriptNode> { ScriptAsset<InteractTrigger>(n => Connect(n, 0, action)), action });
+    }
+
     static void BuildInteractObjects()
     {
         // The warden: talks through his script when the player interacts.

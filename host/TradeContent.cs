@@ -67,12 +67,7 @@ public static partial class Content
         GameObject rock = Skill("Rock Throw", 3, ETargetType.SingleEnemy);
         GameObject rock2 = Skill("Rock Throw", 6, ETargetType.SingleEnemy);
         rock2.GetComponent<BaseAction>().ParentAction = rock.GetComponent<BaseAction>();
-        var shell = Add(Prefab("Hard Shell").AddComponent<PassiveImproveStat>());
-        shell.Name = "Hard Shell";
-        shell.Icon = "icon_shell";
-        shell.Description = "Improves defense.";
-        shell.Stat = EStat.Defense;
-        shell.Value = 1;
+        var shell = ImproveStat("Hard Shell", "icon_shell", "Improves defense.", EStat.Defense, 1);
         GameObject quake = Skill("Quake", 8, ETargetType.AllEnemies);
         GameObject landslide = Skill("Landslide", 12, ETargetType.AllEnemies);
         rock.GetComponent<BaseAction>().Tooltip = "Throws a rock.";
@@ -111,11 +106,7 @@ public static partial class Content
         go.AddComponent<BoxCollider2D>().size = new Vector2(24, 32);
         go.AddComponent<NPC>().Name = npcName;
         go.AddComponent<Interactable>();
-        var interact = ScriptableObject.CreateInstance<InteractTrigger>();
-        interact.Connections = new List<ConnectionSlot>();
-        action.Connections = new List<ConnectionSlot>();
-        interact.GetConnections(0).Add(action);
-        Make.Set(go.AddComponent<ScriptOwner>(), "nodes", new List<ScriptNode> { interact, action });
+        InteractScript(go, action);
         return go;
     }
 }

@@ -168,10 +168,7 @@ public static partial class Content
     // Interact runs the action.
     static void WorldScript(GameObject npc, ScriptNode action)
     {
-        var trigger = ScriptableObject.CreateInstance<InteractTrigger>();
-        trigger.GetConnections(0).Add(action);
-        action.GetConnections(0);
-        Make.Set(npc.AddComponent<ScriptOwner>(), "nodes", new List<ScriptNode> { trigger, action });
+        InteractScript(npc, action);
         npc.AddComponent<Interactable>();
         npc.SetActive(true);
     }

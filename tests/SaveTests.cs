@@ -26,6 +26,8 @@ public class SaveTests : StoryPlay
         Player.Gold += 50;
         ProgressManager.Instance.SetInt("Bridges", 3);
         Vector3 position = Player.transform.position;
+        var skills = pup.SkillManager.Actions.ToList();
+        int points = pup.SkillManager.SkillPoints;
 
         Keys("menu", "up", "confirm", "wait 90");
         Assert.Contains("> Continue", Game.Screen());
@@ -42,6 +44,8 @@ public class SaveTests : StoryPlay
         Assert.Same(loaded, Player.Monsters.Active.Single());
         Assert.Equal(("Ember Pup", 2, 5), (loaded.Name, loaded.Level, loaded.CurrentExp));
         Assert.Contains(bolt, loaded.SkillManager.Actions);
+        Assert.Equal(skills, loaded.SkillManager.Actions);
+        Assert.Equal(points, loaded.SkillManager.SkillPoints);
         Assert.Same(staff, loaded.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon));
         Assert.True(ProgressManager.Instance.GetBool("IntroPlayed"));
         Assert.Equal(3, ProgressManager.Instance.GetInt("Bridges"));

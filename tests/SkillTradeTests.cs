@@ -16,7 +16,7 @@ public class SkillTradeTests : Play
     // Opens the Stone Turtle's skills and moves to Rock Throw, the root of the second tree.
     void OpenStoneTree()
     {
-        Keys("menu", "down", "down", "confirm", "wait 10", "confirm", "wait 20", "right", "right");
+        Keys("menu", "down", "down", "confirm", "wait 10", "confirm", "wait 20", "right", "right", "right");
     }
 
     [Fact]
@@ -62,7 +62,7 @@ public class SkillTradeTests : Play
         Turtle.SkillManager.LearnSkill(Entry(Turtle, 0, 0));
         Turtle.SkillManager.LearnSkill(Entry(Turtle, 1, 0));
         Turtle.SetLevel(9);
-        Keys("confirm", "wait 20", "right", "right", "down", "down", "confirm");
+        Keys("confirm", "wait 20", "right", "right", "right", "down", "down", "confirm");
         Assert.Contains("Requires Level 10", Screen);
     }
 
@@ -92,7 +92,7 @@ public class SkillTradeTests : Play
     }
 
     [Fact]
-    public void TraderSellsByPriceTimesQuantityAndBuysAtHalfPrice()
+    public void TraderSellsAtPriceTimesQuantityAndBuysBackAtHalfPrice()
     {
         Game.Start(true);
         OpenTrader(false);
