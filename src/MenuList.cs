@@ -761,7 +761,7 @@ public class MenuList : MonoBehaviour
 		{
 			this.SelectList(this.CurrentListIndex - 1, false, (this.DisplayableItemCount - 1) % this.MaxItemsPerList);
 		}
-		else if (this.CurrentListIndex == this.ActiveListCount - 1 && this.CurrentIndex >= this.DisplayableItemCount % this.MaxItemsPerList)
+		else if (this.CurrentListIndex == this.ActiveListCount - 1 && this.CurrentIndex > (this.DisplayableItemCount - 1) % this.MaxItemsPerList)
 		{
 			this.SelectByIndex((this.DisplayableItemCount - 1) % this.MaxItemsPerList, false);
 		}

@@ -346,6 +346,7 @@ public class PopupController : MonoBehaviour
         isHatching = true;
         hatchingDotsCount = 1;
         Description.text = string.Empty;
+        Timer.StartTimer(gameObject, 0.6f, UpdateHatchingText);
         Timer.StartTimer(gameObject, 1.25f, PlayEggBreakEffect);
         Timer.StartTimer(gameObject, 2.5f, FinishHatching);
         cloneCount = 0;

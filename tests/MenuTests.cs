@@ -55,7 +55,9 @@ public class MenuTests : Play
         Assert.Contains("Sweet Berry x0", Screen);
 
         // Back to the list, up to the egg, hatch it, and call the monster "Moss SlimeA".
-        Keys("cancel", "up", "confirm", "wait 5", "confirm", "wait 90", "confirm", "wait 5");
+        Keys("cancel", "up", "confirm", "wait 5", "confirm", "wait 30");
+        Assert.Contains(". .", Game.Screen());
+        Keys("wait 60", "confirm", "wait 5");
         Assert.Contains("Name Monster", Screen);
         Keys("confirm", "left", "up", "confirm", "wait 5");
         Assert.Equal("Moss SlimeA", Party.Active[3].Name);
@@ -178,6 +180,17 @@ public class MenuTests : Play
         Keys("left", "confirm", "wait 5", "confirm", "wait 5", "confirm", "wait 10");
         Assert.Equal(0, Inventory.GetItemQuantity(Content.StartingItems[0].GetComponent<BaseItem>()));
         Assert.Contains("> Level Badge", Screen);
+    }
+
+    [Fact]
+    public void UsingUpAnItemOnAFullPageKeepsTheSelectionOnItsRow()
+    {
+        Game.Start(true);
+        OnlyMenuItems();
+        // The berry is eaten up: five items are left, one full page, and the next one moves up under the selection.
+        Keys("menu", "confirm", "down", "confirm", "wait 5", "confirm", "wait 5", "cancel", "wait 5");
+        Assert.Equal(0, Inventory.GetItemQuantity(Content.Berry));
+        Assert.Contains("> Supply Crate", Screen);
     }
 
     [Fact]
