@@ -54,6 +54,7 @@ public static partial class Content
     static void BuildWardenScript()
     {
         var interact = ScriptAsset<InteractTrigger>(n => { });
+        var turn = ScriptAsset<SetDirectionAction>(n => { n.Direction = SetDirectionAction.EHorizontalDirection.Left; });
         var gaveKey = ScriptAsset<BoolCondition>(n => { n.VariableName = "WardenGaveKey"; });
         var reminder = ScriptAsset<DialogueAction>(n => { n.Text = "That key opens the door to the east."; });
         var talkedBefore = ScriptAsset<VariableCondition>(n => { n.VariableName = "WardenTalks"; n.Operation = ArithmeticCondition.ArithmeticOperation.GreaterEqual; n.CompareValue = 1; });
@@ -66,7 +67,8 @@ public static partial class Content
         var addTalk = ScriptAsset<SetVariableAction>(n => { n.VariableName = "WardenTalks"; n.Action = SetVariableAction.VariableAction.Add; n.Value = 1; });
         var byeText = ScriptAsset<DialogueAction>(n => { n.Text = "Come back when you need something."; });
 
-        Connect(interact, 0, gaveKey);
+        Connect(interact, 0, turn);
+        Connect(turn, 0, gaveKey);
         Connect(gaveKey, 0, reminder);
         Connect(gaveKey, 1, talkedBefore);
         Connect(talkedBefore, 0, again);
@@ -78,7 +80,7 @@ public static partial class Content
         Connect(grantKey, 0, keyText);
         Connect(choice, 1, addTalk);
         Connect(addTalk, 0, byeText);
-        wardenScript = new List<ScriptNode> { interact, gaveKey, reminder, talkedBefore, again, hello, choice, setGaveKey, grantKey, keyText, addTalk, byeText };
+        wardenScript = new List<ScriptNode> { interact, turn, gaveKey, reminder, talkedBefore, again, hello, choice, setGaveKey, grantKey, keyText, addTalk, byeText };
     }
 
     // A script node asset with its fields set; as loaded from an asset, its list of output slots exists even when empty.

@@ -363,6 +363,7 @@ public class GameController : MonoBehaviour
 
             GameObject.FindWithTag("MapSettings").GetComponent<MapSettings>().UpdateMinimap();
             UIController.Instance.Minimap.Show();
+            UIController.Instance.Minimap.UpdateKeys();
             UIController.Instance.AreaTitle.Show();
             OverlayController.Instance.StartFadeIn(Color.black, 2f);
 

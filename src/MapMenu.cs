@@ -140,6 +140,8 @@ public class MapMenu : MonoBehaviour
             Destroy(tile.gameObject);
         }
         tiles.Clear();
+        teleportsHorizontalSorted.Clear();
+        teleportsVerticalSorted.Clear();
     }
 
     private void Update()

@@ -181,6 +181,7 @@ public class PlayerController : MonoBehaviour {
 			jumpContinuous &= (MovementDelayed <= 0);
 
             Physics.Move(movement, jumpDown, jumpContinuous);
+			IsGrounded = Physics.Collisions.below;
 
 			// Stored after the move so the next frame can resolve Left+Right held together.
 			lastHorizontalInput = movement;

@@ -28,8 +28,7 @@ public class SetDirectionAction : ScriptAction
 		}
 		else
 		{
-			// Uses Target itself rather than the resolved target.
-			Target.transform.localScale = Utils.VectorChangeX(Target.transform.localScale, Direction == EHorizontalDirection.Right ? 1 : -1);
+			target.transform.localScale = Utils.VectorChangeX(target.transform.localScale, Direction == EHorizontalDirection.Right ? 1 : -1);
 		}
 
 		Finish();

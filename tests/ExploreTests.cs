@@ -30,6 +30,8 @@ public class ExploreTests : StoryPlay
     {
         float floor = At.y, top = floor;
         Keys("confirm 5");
+        // In the air no random encounter may start: it asks IsGrounded.
+        Assert.False(Player.IsGrounded);
         for (int i = 0; i < 40; i++)
         {
             Game.Wait(1);
@@ -37,6 +39,7 @@ public class ExploreTests : StoryPlay
         }
         Assert.Equal(floor, At.y, 1);
         Assert.True(Player.Physics.Collisions.below);
+        Assert.True(Player.IsGrounded);
         return top - floor;
     }
 

@@ -18,6 +18,8 @@ public class InteractTests : Play
         Game.Start(true);
         Keys("right 190", "interact");
         Assert.Contains("Warden Ivo\nWelcome to the stronghold, keeper.", Screen);
+        // He turns to the player, who comes from the left.
+        Assert.Equal(-1, Object.FindObjectsOfType(typeof(NPC)).Cast<NPC>().Single(n => n.Name == "Warden Ivo").transform.localScale.x);
         Keys("confirm");
         Assert.Contains("Need something?\n> Ask for the key\n  Just chatting", Screen);
         Keys("confirm");

@@ -72,6 +72,19 @@ public class SaveTests : StoryPlay
         Assert.Contains("> Credits", Game.Screen());
     }
 
+    [Fact]
+    public void ContinueShowsTheKeysHeldAndTheTeleportMapListsEachTeleporterOnce()
+    {
+        Game.Start(true);
+        Keys("1");
+        PlayerController.Instance.Inventory.AddItem(Content.StrongholdKey.GetComponent<BaseItem>(), 2);
+        Keys("menu", "up", "confirm", "wait 90", "confirm", "confirm", "wait 90");
+        Assert.Equal("2", UIController.Instance.Minimap.KeyAmount.text);
+        // Left from the stronghold's teleporter wraps round to the last map's.
+        Keys("right 40", "interact", "wait 30", "left", "confirm", "wait 60");
+        Assert.Equal("MountainPath_North1", GameController.Instance.CurrentSceneName);
+    }
+
     [Theory]
     [InlineData(1, true, true)]
     [InlineData(5, false, true)]
