@@ -76,12 +76,12 @@ public class SaveTests : StoryPlay
     public void ContinueShowsTheKeysHeldAndTheTeleportMapListsEachTeleporterOnce()
     {
         Game.Start(true);
-        Keys("1");
+        Keys("1", "right 40", "interact", "wait 30", "cancel", "wait 20");
         PlayerController.Instance.Inventory.AddItem(Content.StrongholdKey.GetComponent<BaseItem>(), 2);
         Keys("menu", "up", "confirm", "wait 90", "confirm", "confirm", "wait 90");
         Assert.Equal("2", UIController.Instance.Minimap.KeyAmount.text);
-        // Left from the stronghold's teleporter wraps round to the last map's.
-        Keys("right 40", "interact", "wait 30", "left", "confirm", "wait 60");
+        // Back at the stronghold's teleporter, left wraps round to the last map's.
+        Keys("interact", "wait 30", "left", "confirm", "wait 60");
         Assert.Equal("MountainPath_North1", GameController.Instance.CurrentSceneName);
     }
 
