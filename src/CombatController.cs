@@ -959,6 +959,7 @@ public class CombatController : MonoBehaviour
 		{
 			gold += monster.GetGoldReward();
 		}
+		gold = Mathf.RoundToInt(gold * CombatResult.GoldBonus);
 
 		PlayerController.Instance.Gold += gold;
 

@@ -24,6 +24,8 @@ public class CombatEndTests : CombatPlay
         Keys("o", "wait 60");
         Assert.Contains("Victory!", Game.Screen());
         Assert.Contains("Stars 5/5", Game.Screen());
+        // Five stars pay half as much gold again.
+        reward = Mathf.RoundToInt(reward * 1.5f);
         Keys("confirm");
         Assert.Equal(gold + reward, PlayerController.Instance.Gold);
         Assert.Contains("  " + reward + "G", Game.Screen());
