@@ -82,10 +82,7 @@ public static partial class Content
         // A combat consumable: heals one ally through its effect action.
         GameObject tonic = Skill("Healing Tonic", 0, ETargetType.SingleAlly);
         Heal(tonic, 60f, 0f);
-        var combatPotion = Add(Prefab("HealingTonic").AddComponent<CombatConsumable>());
-        combatPotion.Name = "Healing Tonic";
-        combatPotion.Price = 15;
-        combatPotion.Description = "Heals an ally in combat.";
+        var combatPotion = Item<CombatConsumable>("Healing Tonic", 15, "Heals an ally in combat.");
         combatPotion.EffectAction = tonic;
         CombatPotion = combatPotion.gameObject;
         CheatItems.Add(CombatPotion);

@@ -143,12 +143,19 @@ public static partial class Content
     {
         DefaultWeapon = Weapon("Bare Claws", 0, 0);
         TestEquipment = new List<GameObject> { Weapon("Iron Sword", 6, 2), Weapon("Oak Staff", 2, 6), Weapon("Spiked Club", 5, 3) };
-        var potion = Add(Prefab("SmallPotion").AddComponent<Consumable>());
-        potion.Name = "Small Potion";
-        potion.Price = 10;
-        potion.Description = "Restores some health.";
+        var potion = Item<Consumable>("Small Potion", 10, "Restores some health.");
         StartingItems = new List<GameObject> { potion.gameObject };
         CheatItems = new List<GameObject> { potion.gameObject, TestEquipment[0] };
+    }
+
+    // An item prefab with its name, price and description.
+    static T Item<T>(string name, int price, string description) where T : BaseItem
+    {
+        T item = Add(Prefab(name.Replace(" ", "")).AddComponent<T>());
+        item.Name = name;
+        item.Price = price;
+        Make.Set(item, "Description", description);
+        return item;
     }
 
     static GameObject Weapon(string name, int attack, int magic)

@@ -20,11 +20,7 @@ public static partial class Content
         key.Name = "Stronghold Key";
         key.Area = area.Data.MapArea;
         StrongholdKey = key.gameObject;
-        var cake = Add(Prefab("HoneyCake").AddComponent<Consumable>());
-        cake.Name = "Honey Cake";
-        cake.Price = 15;
-        cake.Description = "Sweet and filling.";
-        ChestItem = cake.gameObject;
+        ChestItem = Item<Consumable>("Honey Cake", 15, "Sweet and filling.").gameObject;
         chestAnimations = Animations("ChestAnimations", "opening:once");
 
         BuildWardenScript();

@@ -28,16 +28,8 @@ public static partial class Content
 
         BuildStoneTree();
 
-        var ore = Add(Prefab("IronOre").AddComponent<CraftMaterial>());
-        ore.Name = "Iron Ore";
-        ore.Price = 15;
-        ore.Description = "Smiths turn it into better gear.";
-        IronOre = ore.gameObject;
-        var tonic = Add(Prefab("DragonTonic").AddComponent<Consumable>());
-        tonic.Name = "Dragon Tonic";
-        tonic.Price = 200;
-        tonic.Description = "Only sold to seasoned keepers.";
-        DragonTonic = tonic.gameObject;
+        IronOre = Item<CraftMaterial>("Iron Ore", 15, "Smiths turn it into better gear.").gameObject;
+        DragonTonic = Item<Consumable>("Dragon Tonic", 200, "Only sold to seasoned keepers.").gameObject;
 
         CopperBlade = Weapon("Copper Blade", 4, 0);
         CopperBlade.GetComponent<Equipment>().Price = 60;
