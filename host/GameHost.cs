@@ -86,9 +86,8 @@ public class GameHost
     }
 
     // A screen slid away from the camera's view is not seen.
-    static bool InView(Vector3 position)
+    static bool InView(GameObject cam, Vector3 position)
     {
-        GameObject cam = GameObject.FindWithTag("MainCamera");
         if (cam == null)
         {
             return true;
@@ -118,9 +117,10 @@ public class GameHost
     /// </summary>
     public List<string> Screen()
     {
+        GameObject cam = GameObject.FindWithTag("MainCamera");
         return UnityEngine.Object.FindObjectsOfType(typeof(tk2dTextMesh))
             .Cast<tk2dTextMesh>()
-            .Where(t => t.gameObject.activeInHierarchy && t.color.a > 0.01f && !string.IsNullOrWhiteSpace(t.text) && !Flat(t.transform) && InView(t.transform.position))
+            .Where(t => t.gameObject.activeInHierarchy && t.color.a > 0.01f && !string.IsNullOrWhiteSpace(t.text) && !Flat(t.transform) && InView(cam, t.transform.position))
             .OrderByDescending(t => Mathf.Round(t.transform.position.y))
             .ThenBy(t => t.transform.position.x)
             .Select(t => Mark(t, Regex.Replace(t.text, @"\^C[0-9A-Fa-f]{8}|\^c[0-9A-Fa-f]{4}", "")))
