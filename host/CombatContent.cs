@@ -102,6 +102,7 @@ public static partial class Content
             encounter.AutoStart = true;
             encounter.ContrahentsDistance = 120;
             encounter.PredefinedMonsters = new MonsterEncounter.EncounterConfig { level = 3, weight = 1, Monster = new[] { EnemyMonster, DummyMonster } };
+            Script<StartCombatScreenTrigger>(go, ScriptAsset<DialogueAction>(n => { n.Text = "The imp bares its thorns!"; n.IsNarration = true; n.AutoCloseTime = 0.5f; }));
             go.SetActive(true);
         };
     }

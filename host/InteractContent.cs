@@ -93,11 +93,11 @@ public static partial class Content
         from.GetConnections(slot).Add(to);
     }
 
-    // An NPC's script: Interact runs the action.
-    static void InteractScript(GameObject npc, ScriptNode action)
+    // An object's script: the trigger T (Interact for an NPC) runs the action.
+    static void Script<T>(GameObject go, ScriptNode action) where T : ScriptNode
     {
         action.GetConnections(0);
-        Make.Set(npc.AddComponent<ScriptOwner>(), "nodes", new List<ScriptNode> { ScriptAsset<InteractTrigger>(n => Connect(n, 0, action)), action });
+        Make.Set(go.AddComponent<ScriptOwner>(), "nodes", new List<ScriptNode> { ScriptAsset<T>(n => Connect(n, 0, action)), action });
     }
 
     static void BuildInteractObjects()

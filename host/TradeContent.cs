@@ -98,7 +98,7 @@ public static partial class Content
         go.AddComponent<BoxCollider2D>().size = new Vector2(24, 32);
         go.AddComponent<NPC>().Name = npcName;
         go.AddComponent<Interactable>();
-        InteractScript(go, action);
+        Script<InteractTrigger>(go, action);
         return go;
     }
 }

@@ -168,7 +168,7 @@ public static partial class Content
     // Interact runs the action.
     static void WorldScript(GameObject npc, ScriptNode action)
     {
-        InteractScript(npc, action);
+        Script<InteractTrigger>(npc, action);
         npc.AddComponent<Interactable>();
         npc.SetActive(true);
     }

@@ -22,7 +22,11 @@ public class ActionRevive : ActionModifier
         // The flag stops the revive from repeating on later frames.
         if (dTimeAcc >= Delay && !wasExecuted)
         {
-            ExecuteOnTargets(ReviveMonster, 0.0f);
+            // ExecuteOnTargets skips the dead, so a list's members are revived directly.
+            if (action.Target is MonsterList)
+                ((MonsterList)action.Target).Monsters.ForEach(ReviveMonster);
+            else
+                ExecuteOnTargets(ReviveMonster, 0.0f);
             wasExecuted = true;
         }
     }

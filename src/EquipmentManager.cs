@@ -34,7 +34,7 @@ public class EquipmentManager : MonoBehaviour
 	public void UpgradeEquipment(Equipment equipment)
 	{
 		// Replaces every slot holding this instance, so a duplicate equipped twice is upgraded in
-		// both slots; stats are not recalculated here.
+		// both slots; stats are recalculated afterwards.
 		for (int i = 0; i < (int)EquipmentSlot.Accessorie3 + 1; ++i)
 		{
 			if(Equipment[i] == equipment)
@@ -42,6 +42,7 @@ public class EquipmentManager : MonoBehaviour
 				Equipment[i] = equipment.UpgradesTo.GetComponent<Equipment>();
 			}
 		}
+		monster.CalculateCurrentStats();
 	}
 
 	public Equipment Equip(Equipment newEquipment, EquipmentSlot slot)

@@ -403,6 +403,7 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
         SkillManager.SkillPoints += 1;
         CurrentExp = 0;
         ExpNeeded = CalculateNeededExperience(Level);
+        CalculateCurrentStats();
     }
 
     /// <summary>
@@ -510,7 +511,10 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
 
         CurrentMana += manaDelta;
 
-        // Mana is clamped only at zero. The upper bound is not enforced here.
+        // Mana is clamped to the range 0 to MaxMana, like health.
+        if (CurrentMana > MaxMana)
+            CurrentMana = MaxMana;
+
         if (CurrentMana < 0)
             CurrentMana = 0;
     }
@@ -689,6 +693,8 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
             RecentMeals.AddRange(saveGameData.RecentMeals);
         Equipment.LoadGame(saveGameData);
         SkillManager.LoadGame(saveGameData);
+        // The passives loaded last count in the stats too.
+        CalculateCurrentStats();
     }
     #region IMenuListDisplayable implementation
     public string GetName()

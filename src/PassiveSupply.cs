@@ -22,12 +22,12 @@ public class PassiveSupply : PassiveSkill
 	public float HealValue = 0.2f;
 
 	/// <summary>
-	/// Every upkeep queues a heal on each living player monster, sized from this monster's max
+	/// Every upkeep queues a heal on each living monster of this monster's side, sized from its max
 	/// health and heal multiplier.
 	/// </summary>
 	public override void OnMonsterUpkeep(Monster monster)
 	{
-		foreach (var m in GameController.Instance.Combat.PlayerMonsters)
+		foreach (var m in GameController.Instance.Combat.GetAssociatedMonsters(monster))
 		{
 			if (m.IsDead())
 				continue;

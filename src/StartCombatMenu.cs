@@ -32,6 +32,14 @@ public class StartCombatMenu : MonoBehaviour
         }
         UpdateCards();
         MenuList.Open(true);
+
+        // The scripts that wait for this screen run as those after a fight do: the global one, then the encounter's.
+        GameController.Instance.GlobalScript.StartCombatScreen();
+        ScriptOwner owner = CombatController.Instance.CurrentEncounter.GetComponent<ScriptOwner>();
+        if (owner != null)
+        {
+            owner.StartCombatScreen();
+        }
     }
 
     private void Start()

@@ -173,6 +173,16 @@ public class UpgradeMenu : MonoBehaviour
 
    protected void OnItemHovered(MenuListItem menuItem)
    {
+      // Nothing is left to select once the last upgradable item is upgraded.
+      if (menuItem == null)
+      {
+         ItemTooltip.Close();
+         UpgradeTooltip.Close();
+         MaterialList.Clear();
+         MaterialList.OpeningAnim.Close(false);
+         return;
+      }
+
       InventoryItem inventoryItem = menuItem.Displayable as InventoryItem;
       Equipment item = menuItem.Displayable as Equipment;
 

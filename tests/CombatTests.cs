@@ -29,7 +29,10 @@ public class CombatTests : CombatPlay
         Assert.Equal(new[] { "Bramble Imp", "Training Dummy" }, Combat.Enemies.Select(m => m.Name));
         Assert.All(Combat.Enemies, m => Assert.Equal(3, m.Level));
 
-        Keys("wait 60");
+        // The encounter's script runs as the start-combat screen opens.
+        Keys("wait 20");
+        Assert.Contains("The imp bares its thorns!", Game.Screen());
+        Keys("wait 40");
         Assert.Contains("Lvl 3 Bramble Imp", Game.Screen());
         Assert.Contains("> Stone Turtle", Game.Screen());
         Keys("confirm", "down");
@@ -108,20 +111,26 @@ public class CombatTests : CombatPlay
     public void EnemyTurnFollowsThePartyAndUpkeepTicksAtTurnStart()
     {
         StartEncounterCombat();
-        Monster imp = Combat.Enemies[0];
         Monster sprite = Party("Wind Sprite");
         Monster pup = Party("Ember Pup");
         // Each fighter attacks; then the enemies act and the party's next turn begins with upkeep.
         Keys("confirm", "confirm", "wait 90", "confirm", "confirm", "wait 90", "confirm", "confirm", "wait 90");
         Assert.False(Combat.IsPlayerTurn);
+        int[] health = Combat.PlayerMonsters.Select(m => m.CurrentHealth).ToArray();
         sprite.BuffManager.AddDebuff(BuffManager.DebuffType.Poison);
-        int spriteHealth = sprite.CurrentHealth;
-        int pupMana = pup.CurrentMana;
-        Keys("wait 300");
+        pup.CurrentMana = pup.MaxMana - 1;
+        for (int i = 0; i < 300 && !Combat.IsPlayerTurn; i++)
+        {
+            Game.Wait(1);
+        }
+        // The enemies' skills hit the party before the player's upkeep has resolved.
         Assert.True(Combat.IsPlayerTurn);
-        Assert.True(imp.CurrentMana < imp.MaxMana || Combat.PlayerMonsters.Any(m => m.CurrentHealth < m.MaxHealth));
+        Assert.Contains(Combat.PlayerMonsters, m => m.CurrentHealth < health[Combat.PlayerMonsters.IndexOf(m)]);
+        int spriteHealth = sprite.CurrentHealth;
+        Keys("wait 60");
         Assert.True(sprite.CurrentHealth < spriteHealth);
-        Assert.Equal(pupMana + pup.ManaRegeneration, pup.CurrentMana);
+        // Regeneration stops at the maximum.
+        Assert.Equal(pup.MaxMana, pup.CurrentMana);
     }
 
     [Fact]
@@ -173,6 +182,43 @@ public class CombatTests : CombatPlay
         // Hex casts two poisons, but without a passive that raises the cap only one stack lands.
         Keys("down", "down", "confirm", "wait 5", "confirm", "wait 90");
         Assert.Equal(1, imp.BuffManager.GetDebuffStackCount(BuffManager.DebuffType.Poison));
+    }
+
+    [Fact]
+    public void ReviveAllCriticalMassAndSupplyReachTheirOwnSide()
+    {
+        StartEncounterCombat();
+        Monster turtle = Combat.CurrentMonster;
+        Monster sprite = Party("Wind Sprite");
+        Monster imp = Combat.Enemies[0];
+
+        // A revive of all allies brings back the fallen among them.
+        sprite.Hit(sprite.MaxHealth, false, EElement.Neutral, 0f);
+        sprite.CheckDeath();
+        Keys("wait 90");
+        Assert.True(sprite.IsDead());
+        var revive = new GameObject("Revive All").AddComponent<BaseAction>();
+        revive.Duration = 100f;
+        revive.gameObject.AddComponent<ActionRevive>();
+        revive.Target = new MonsterList(Combat.PlayerMonsters);
+        Keys("wait 60");
+        Assert.False(sprite.IsDead());
+
+        // A critical hit buffs the caster, and the buff hooks run on it: its buffing shield shields the caster.
+        turtle.SkillManager.Passives.Add(new GameObject("Buffing Shield").AddComponent<PassiveBuffingShield>());
+        var mass = new GameObject("Critical Mass").AddComponent<PassiveCriticalMass>();
+        mass.Chance = 1f;
+        BaseAction slash = turtle.SkillManager.Actions[0];
+        slash.Caster = turtle;
+        float damage = 10f;
+        mass.OnActionDamageHit(slash.GetComponent<ActionDamage>(), imp, ref damage, true);
+        Assert.True(turtle.Shield > 0);
+        Assert.Equal(0, imp.Shield);
+
+        // An enemy's supply heals the enemies.
+        new GameObject("Supply").AddComponent<PassiveSupply>().OnMonsterUpkeep(imp);
+        Assert.All(Combat.Enemies, m => Assert.True(m.HasUnresolvedUpkeepTrigger()));
+        Assert.DoesNotContain(Combat.PlayerMonsters, m => m.HasUnresolvedUpkeepTrigger());
     }
 
     [Fact]

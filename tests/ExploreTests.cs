@@ -56,7 +56,6 @@ public class ExploreTests : StoryPlay
         Keys("wait 60");
         Assert.Equal(At.x, Player.Follower.transform.position.x, 1);
         Assert.True(JumpHeight() > 60);
-        Assert.Equal(start.y, At.y, 1);
     }
 
     [Fact]

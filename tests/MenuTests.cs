@@ -200,9 +200,9 @@ public class MenuTests : Play
         Monster turtle = Party.Active[0];
         int learned = turtle.SkillManager.SkillTrees.Sum(t => Enumerable.Range(0, SkillTree.TierCount).Sum(i => t.GetSkillsByTier(i).Count(e => e.Learned)));
         int points = turtle.SkillManager.SkillPoints;
+        Assert.True(learned > 0);
         Content.Resetter.Use(turtle);
         Assert.Equal(points + learned, turtle.SkillManager.SkillPoints);
-        Assert.True(learned > 0);
 
         // Only the last three meals count.
         int attack = turtle.CurrentStats.attack;
@@ -218,11 +218,13 @@ public class MenuTests : Play
 
         // The badge: a monster at its top level can't be picked; on the turtle, one level up.
         Party.Active[1].SetLevel(15);
+        int health = turtle.MaxHealth;
         OnlyMenuItems();
         Keys("menu", "confirm", "down", "down", "down", "down", "confirm", "wait 5");
         Assert.Contains("  Wind Sprite (disabled)", Screen);
         Keys("confirm", "wait 5", "confirm", "wait 10");
         Assert.Equal(11, turtle.Level);
+        Assert.True(turtle.MaxHealth > health);
         Assert.Equal(15, Party.Active[1].Level);
 
         // The crate is used up and one of its loot items granted.

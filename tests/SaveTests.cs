@@ -73,13 +73,19 @@ public class SaveTests : StoryPlay
     }
 
     [Fact]
-    public void ContinueShowsTheKeysHeldAndTheTeleportMapListsEachTeleporterOnce()
+    public void ContinueShowsTheKeysHeldCountsLearnedPassivesAndTheTeleportMapListsEachTeleporterOnce()
     {
         Game.Start(true);
         Keys("1", "right 40", "interact", "wait 30", "cancel", "wait 20");
         PlayerController.Instance.Inventory.AddItem(Content.StrongholdKey.GetComponent<BaseItem>(), 2);
+        // The turtle learns Rock Throw and the Hard Shell passive behind it.
+        SkillManager skills = Player.Monsters.Active[0].SkillManager;
+        skills.LearnSkill(skills.SkillTrees[1].GetSkillsByTier(0)[0]);
+        skills.LearnSkill(skills.SkillTrees[1].GetSkillsByTier(1)[1]);
+        int defense = Player.Monsters.Active[0].CurrentStats.defense;
         Keys("menu", "up", "confirm", "wait 90", "confirm", "confirm", "wait 90");
         Assert.Equal("2", UIController.Instance.Minimap.KeyAmount.text);
+        Assert.Equal(defense, Player.Monsters.Active[0].CurrentStats.defense);
         // Back at the stronghold's teleporter, left wraps round to the last map's.
         Keys("interact", "wait 30", "left", "confirm", "wait 60");
         Assert.Equal("MountainPath_North1", GameController.Instance.CurrentSceneName);

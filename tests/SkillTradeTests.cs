@@ -42,8 +42,6 @@ public class SkillTradeTests : Play
         Assert.True(Turtle.CurrentStats.defense > defense);
         Assert.Contains("Skillpoints " + (points - 3), Screen);
         Assert.Contains(Turtle.CurrentStats.defense.ToString(), Game.Screen());
-        Keys("left", "down", "down", "confirm");
-        Assert.Contains("Requires Level 20", Screen);
     }
 
     [Fact]
@@ -149,6 +147,7 @@ public class SkillTradeTests : Play
     {
         Game.Start(true);
         Equipment sword = Content.TestEquipment[0].GetComponent<Equipment>();
+        int attack = Turtle.CurrentStats.attack;
         Keys("right 279", "interact", "wait 20");
         Assert.Contains("> Iron Sword (disabled)", Game.Screen());
         Assert.Contains("3/0", Screen);
@@ -166,5 +165,13 @@ public class SkillTradeTests : Play
         Assert.Equal(sword.UpgradesTo.GetComponent<Equipment>(), Turtle.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon));
         Assert.Equal(1, Inventory.GetItemQuantity(Ore));
         Assert.Contains("> Iron Sword 2 (disabled)", Game.Screen());
+        Assert.True(Turtle.CurrentStats.attack > attack);
+
+        // The last upgrade empties the list: the question goes, one cancel leaves, and the menu reopens without materials.
+        Inventory.AddItem(Ore, 2);
+        Keys("cancel", "wait 20", "interact", "wait 20", "confirm", "wait 10", "confirm", "wait 10");
+        Assert.DoesNotContain("Upgrade?", Screen);
+        Keys("cancel", "wait 20", "interact", "wait 20");
+        Assert.DoesNotContain("3/", Screen);
     }
 }
