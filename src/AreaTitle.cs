@@ -1,6 +1,8 @@
-// Shows the name of the current map area for a few seconds after entering it.
 using UnityEngine;
 
+/// <summary>
+/// Shows the name of the current map area for a few seconds after entering it.
+/// </summary>
 public class AreaTitle : MonoBehaviour
 {
     public tk2dTextMesh Title;

@@ -1,6 +1,9 @@
-// Skill screen icon of a base skill (one the monster always has); the selection frame can point at it.
 using UnityEngine;
 
+/// <summary>
+/// Skill screen icon of a base skill (one the monster
+/// always has); the selection frame can point at it.
+/// </summary>
 public class BaseSkillIcon : MonoBehaviour, ISelectionViewSelectable
 {
     public tk2dSprite Icon;

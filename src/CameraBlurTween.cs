@@ -1,6 +1,9 @@
-// Camera blur that fades out over a given time (combat start); nothing is drawn, it only keeps the strength.
 using UnityEngine;
 
+/// <summary>
+/// Camera blur that fades out over a given time (combat
+/// start); nothing is drawn, it only keeps the strength.
+/// </summary>
 public class CameraBlurTween : MonoBehaviour
 {
     public float MaxBlur = 1f;

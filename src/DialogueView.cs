@@ -1,6 +1,9 @@
-// Dialogue box: a speaker's title and a text; confirm (or the auto-close time) closes it and calls back.
 using UnityEngine;
 
+/// <summary>
+/// Dialogue box: a speaker's title and a text; confirm
+/// (or the auto-close time) closes it and calls back.
+/// </summary>
 public class DialogueView : MonoBehaviour
 {
     public delegate void DialogueClosedFunction();
@@ -22,13 +25,10 @@ public class DialogueView : MonoBehaviour
 
     public bool IsOpen { get; protected set; }
 
-    public NPC Speaker { get; protected set; }
-
     // A narration has no speaker name unless a title is given. triggerEvent: the callback is
     // called when the player closes the dialogue (not when Close is called from outside).
     public void Open(NPC npc, string text, string title, DialogueClosedFunction callback, bool narration = false, float autoClose = 0f, bool triggerEvent = false)
     {
-        Speaker = npc;
         closedCallback = triggerEvent ? callback : null;
         autoCloseRemaining = autoClose;
         inputDelay = InputDelay;

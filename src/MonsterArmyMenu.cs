@@ -1,6 +1,9 @@
-// Monster army: shows the army's size and strength and lets the player send reserve monsters to it.
 using UnityEngine;
 
+/// <summary>
+/// Monster army: shows the army's size and strength
+/// and lets the player send reserve monsters to it.
+/// </summary>
 public class MonsterArmyMenu : MonoBehaviour
 {
     // Saves from older versions are cut back to this size when loaded.
@@ -9,11 +12,8 @@ public class MonsterArmyMenu : MonoBehaviour
     public MenuList MenuList;
     public tk2dTextMesh ArmyInfo;
 
-    public NPC Keeper { get; protected set; }
-
     public void Open(NPC npc)
     {
-        Keeper = npc;
         gameObject.SetActive(true);
         FillList();
         MenuList.Open(true);

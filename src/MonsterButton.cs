@@ -1,6 +1,9 @@
-// Small party screen button of one reserve monster; an empty button is hidden and cannot be chosen.
 using UnityEngine;
 
+/// <summary>
+/// Small party screen button of one reserve monster;
+/// an empty button is hidden and cannot be chosen.
+/// </summary>
 public class MonsterButton : MonsterMenuItem
 {
     public tk2dTextMesh Level;

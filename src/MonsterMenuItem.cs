@@ -1,6 +1,10 @@
-// A menu item standing for one party slot (active or reserve); base of MonsterSummary and MonsterButton.
+using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// A menu item standing for one party slot (active or
+/// reserve); base of MonsterSummary and MonsterButton.
+/// </summary>
 public class MonsterMenuItem : MenuListItem
 {
     public Color PreselectedColor = GameDefines.ColorInfo;
@@ -67,7 +71,7 @@ public class MonsterMenuItem : MenuListItem
     protected void WriteToPartySlot(Monster monster)
     {
         MonsterManager party = PlayerController.Instance.Monsters;
-        System.Collections.Generic.List<Monster> list = isReserveSlot ? party.Inactive : party.Active;
+        List<Monster> list = isReserveSlot ? party.Inactive : party.Active;
         if (slotIndex >= 0 && slotIndex < list.Count)
         {
             list[slotIndex] = monster;

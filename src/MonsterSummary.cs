@@ -1,6 +1,8 @@
-// Party screen card of one active monster: name, level, health and mana; it is its own menu item.
 using UnityEngine;
 
+/// <summary>
+/// Party screen card of one active monster: name, level, health and mana; it is its own menu item.
+/// </summary>
 public class MonsterSummary : MonsterMenuItem
 {
     public GameObject Root;

@@ -1,6 +1,9 @@
-// Name entry: letters are picked from a MenuList grid; Delete or cancel removes the last one, Done hands the name back.
 using UnityEngine;
 
+/// <summary>
+/// Name entry: letters are picked from a MenuList grid; Delete
+/// or cancel removes the last one, Done hands the name back.
+/// </summary>
 public class NameMenu : MonoBehaviour
 {
     public delegate void NameConfirmedFunction(string name);

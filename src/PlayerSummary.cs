@@ -1,6 +1,8 @@
-// Party screen box with the keeper's name, gold and keeper rank.
 using UnityEngine;
 
+/// <summary>
+/// Party screen box with the keeper's name, gold and keeper rank.
+/// </summary>
 public class PlayerSummary : MonoBehaviour
 {
     public tk2dTextMesh Name;

@@ -1,6 +1,9 @@
-// Combat result: the score parts, the total and the stars; continue grants the rewards, Close goes on to the exp screen.
 using UnityEngine;
 
+/// <summary>
+/// Combat result: the score parts, the total and the stars;
+/// continue grants the rewards, Close goes on to the exp screen.
+/// </summary>
 public class ResultScreen : MonoBehaviour
 {
     public tk2dTextMesh Difficulty;

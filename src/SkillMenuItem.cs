@@ -1,16 +1,15 @@
-// One passive skill row in the monster info popup: icon and name; a null skill hides the row.
 using UnityEngine;
 
+/// <summary>
+/// One passive skill row in the monster info popup: icon and name; a null skill hides the row.
+/// </summary>
 public class SkillMenuItem : MonoBehaviour
 {
     public tk2dSprite Icon;
     public tk2dTextMesh Name;
 
-    public PassiveSkill Skill { get; protected set; }
-
     public void SetSkill(PassiveSkill skill)
     {
-        Skill = skill;
         gameObject.SetActive(skill != null);
         if (skill != null)
         {

@@ -1,7 +1,10 @@
-// Combat start: shows the party's and the enemies' cards; the player picks up to three fighters in order.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Combat start: shows the party's and the enemies'
+/// cards; the player picks up to three fighters in order.
+/// </summary>
 public class StartCombatMenu : MonoBehaviour
 {
     public const int MaxFighters = 3;

@@ -1,6 +1,8 @@
-// Banner naming whose turn it is in combat ("Player Turn", "Enemy Turn").
 using UnityEngine;
 
+/// <summary>
+/// Banner naming whose turn it is in combat ("Player Turn", "Enemy Turn").
+/// </summary>
 public class TurnTitle : MonoBehaviour
 {
     public tk2dTextMesh Title;

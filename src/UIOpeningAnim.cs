@@ -1,8 +1,11 @@
-// Opens and closes a screen: a closed root is shrunk to zero scale (or switched off), sub elements pop in one list index after another.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Opens and closes a screen: a closed root is shrunk to zero scale (or
+/// switched off), sub elements pop in one list index after another.
+/// </summary>
 public class UIOpeningAnim : MonoBehaviour
 {
     [Serializable]

@@ -1,6 +1,8 @@
-// Banner shown from the last enemy's fall until the combat ends.
 using UnityEngine;
 
+/// <summary>
+/// Banner shown from the last enemy's fall until the combat ends.
+/// </summary>
 public class VictoryScreen : MonoBehaviour
 {
     public tk2dTextMesh Title;

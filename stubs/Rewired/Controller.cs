@@ -4,9 +4,7 @@ namespace Rewired
     public enum ControllerType
     {
         Keyboard,
-        Mouse,
-        Joystick,
-        Custom
+        Joystick
     }
 
     public class Controller

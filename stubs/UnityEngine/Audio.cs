@@ -7,14 +7,10 @@ namespace UnityEngine
     {
         public int frequency { get; private set; }
 
-        // Seconds; 0 means unknown, and a source playing the clip does not stop by itself.
-        public float length { get; private set; }
-
-        public AudioClip(string name, int frequency = 44100, float length = 0f)
+        public AudioClip(string name, int frequency = 44100)
         {
             this.name = name;
             this.frequency = frequency;
-            this.length = length;
         }
     }
 
@@ -89,11 +85,6 @@ namespace UnityEngine
                 return;
             }
             samples += Time.unscaledDeltaTime * clip.frequency * pitch;
-            if (clip.length > 0f && samples >= clip.length * clip.frequency)
-            {
-                playing = false;
-                samples = 0f;
-            }
         }
 
         internal static string NameOf(Object o)

@@ -1,20 +1,15 @@
-// Stand-in for the engine's Debug (UnityEngine): logs to the console; rays are not drawn.
+// Stand-in for the engine's Debug (UnityEngine): warnings and errors go to the console; Log prints nothing, rays are not drawn.
 using System;
 
 namespace UnityEngine
 {
     public static class Debug
     {
-        // Set by the start program: the engine's debug-build flag, and whether Log prints.
+        // Set by the start program: the engine's debug-build flag.
         public static bool isDebugBuild { get; set; }
-        public static bool Verbose { get; set; }
 
         public static void Log(object message)
         {
-            if (Verbose)
-            {
-                Console.WriteLine(message);
-            }
         }
 
         public static void LogWarning(object message)

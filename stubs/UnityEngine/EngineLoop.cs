@@ -89,7 +89,6 @@ namespace UnityEngine
             Resources.ResetState();
             Application.QuitRequested = false;
             Debug.isDebugBuild = false;
-            Debug.Verbose = false;
             Cursor.visible = true;
             Errors.Clear();
             ResetAll?.Invoke();

@@ -180,7 +180,6 @@ namespace UnityEngine
             map[src.transform] = go.transform;
             go.transform.localPosition = src.transform.localPosition;
             go.transform.localScale = src.transform.localScale;
-            go.transform.localEuler = src.transform.localEuler;
             if (parent != null)
             {
                 go.transform.parentTransform = parent;

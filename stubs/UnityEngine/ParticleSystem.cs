@@ -27,12 +27,6 @@ namespace UnityEngine
                 get { return system.duration; }
                 set { system.duration = value; }
             }
-
-            public bool loop
-            {
-                get { return system.looping; }
-                set { system.looping = value; }
-            }
         }
 
         public bool playOnAwake = true;

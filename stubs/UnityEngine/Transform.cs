@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         internal readonly List<Transform> children = new List<Transform>();
         internal Transform parentTransform;
-        internal Vector3 localEuler;
 
         Vector3 localPositionValue;
         Vector3 localScaleValue = new Vector3(1f, 1f, 1f);
@@ -71,11 +70,6 @@ namespace UnityEngine
         }
 
         public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
 
         public IEnumerator GetEnumerator()
         {
@@ -144,7 +138,6 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulers)
         {
-            localEuler = new Vector3(localEuler.x + eulers.x, localEuler.y + eulers.y, localEuler.z + eulers.z);
         }
 
         // Moves in world space (no rotation maths, so local axes are the world axes).

@@ -13,10 +13,8 @@ public class tk2dSpriteAnimationClip
     public enum WrapMode
     {
         Loop,
-        LoopSection,
         Once,
         PingPong,
-        RandomFrame,
         RandomLoop,
         Single
     }
