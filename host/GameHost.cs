@@ -49,9 +49,10 @@ public class GameHost
     }
 
     /// <summary>
-    /// Holds the key for the given frames, releases it and lets 10 frames pass. False for an unknown key.
+    /// Holds the key for the given frames (then runs whileHeld, if given), releases it and lets 10 frames pass.
+    /// False for an unknown key.
     /// </summary>
-    public bool Press(string key, int frames = 1)
+    public bool Press(string key, int frames = 1, Action whileHeld = null)
     {
         Action<bool> set;
         if (Buttons.TryGetValue(key, out string button))
@@ -72,6 +73,10 @@ public class GameHost
         }
         set(true);
         Wait(Math.Max(1, frames));
+        if (whileHeld != null)
+        {
+            whileHeld();
+        }
         set(false);
         Wait(10);
         return true;

@@ -41,6 +41,13 @@ public static partial class Scenes
     {
         var tooltip = Make.Go(name, parent, x, y).AddComponent<ItemTooltip>();
         tooltip.Root = Make.Sliced(tooltip, "Root", 160, 60);
+        // A weapon's values stand under their icons, which other items hide.
+        tooltip.AttackIcon = Make.Sprite<tk2dSprite>(tooltip, "AttackIcon", -60, -36);
+        tooltip.MagicIcon = Make.Sprite<tk2dSprite>(tooltip, "MagicIcon", 0, -36);
+        tooltip.AttackValue = Make.Text(tooltip.AttackIcon, "AttackValue", 12, 0);
+        tooltip.MagicValue = Make.Text(tooltip.MagicIcon, "MagicValue", 12, 0);
+        // Closing slides it down past the view's bottom edge.
+        tooltip.AdditionalCloseOffset = -40;
         return Make.Fill(tooltip, 20);
     }
 
@@ -65,7 +72,9 @@ public static partial class Scenes
         popup.MenuList = Make.List(popup, "MenuList", 0, -20, null, 2);
         popup.ConfirmButton = Make.Item(popup.MenuList, "Confirm", "Yes", 60);
         popup.CancelButton = Make.Item(popup.MenuList, "Cancel", "No", 60);
-        popup.ItemMenuList = Make.List(popup, "ItemMenuList", 0, -10, Content.ListItem);
+        // ShowRewards selects its last row on the first page: room for the most it fills (gold, a five-star
+        // champion's five common and three rare items, Continue).
+        popup.ItemMenuList = Make.List(popup, "ItemMenuList", 0, -10, Content.ListItem, 10);
         popup.Egg = Make.Sprite<tk2dSprite>(popup, "Egg", 0, 0);
         popup.Monster = Make.Sprite<tk2dSprite>(popup, "Monster", 0, 0);
         popup.MonsterAnimator = popup.Monster.gameObject.AddComponent<tk2dSpriteAnimator>();
@@ -166,7 +175,8 @@ public static partial class Scenes
         }
         Make.Set(combat.Menu, "monsterPortraits", portraits);
         Make.Set(combat.Menu, "manaBars", manaBars);
-        combat.Menu.MenuList = Make.List(combat.Menu, "MenuList", 0, -10, Content.CombatItem);
+        // The menu closes with its list (the mana bars too).
+        combat.Menu.MenuList = Make.ListOn(menu, Content.CombatItem, 5, Make.Go("Items", combat.Menu, 0, -10));
         combat.Menu.LevelSelectButton = Make.Go("LevelSelectButton", combat.Menu, -69, -50);
         ButtonView(combat.Menu.LevelSelectButton.transform, EInputType.Interact);
 
@@ -179,14 +189,15 @@ public static partial class Scenes
         {
             var summary = Make.Go("ExpSummary" + (i + 1), combat.ExpScreen, -150 + (i % 3) * 150, 40 - (i / 3) * 80).AddComponent<ExpSummary>();
             summary.Root = Make.Go("Root", summary);
-            summary.MonsterAnimator = Make.Fill(summary).MonsterSprite.gameObject.AddComponent<tk2dSpriteAnimator>();
+            summary.MonsterAnimator = Make.Fill(summary, 0, summary.Root.transform).MonsterSprite.gameObject.AddComponent<tk2dSpriteAnimator>();
             summary.LevelUpAnimPrefab = Content.Effect;
             summary.SkillPointAnimPrefab = Content.Effect;
             summary.SFXLevelUp = Make.Clip("LevelUp");
             combat.ExpScreen.ExpSummaries.Add(summary);
         }
 
-        combat.Tooltip = Make.Go("SkillTooltip", combat, -120, -110).AddComponent<SkillTooltip>();
+        // Low enough that Hide, which slides it down its own height, takes its texts out of view.
+        combat.Tooltip = Make.Go("SkillTooltip", combat, -120, -135).AddComponent<SkillTooltip>();
         combat.Tooltip.Root = Make.Sliced(combat.Tooltip, "Root", 200, 50);
         Make.Fill(combat.Tooltip, 16);
         combat.ComboView = Make.Fill(Make.Go("ComboView", combat, -160, 100).AddComponent<ComboView>());
@@ -214,7 +225,10 @@ public static partial class Scenes
         combat.LevelSelect.BorderSize = new Vector2(6, 20);
 
         combat.ItemTooltip = Tooltip(combat, "ItemTooltip", -120, -110);
-        combat.ComboMessage = Make.Fill(Make.Go("ComboMessage", combat, -160, 70).AddComponent<ComboMessage>());
+        // Hide slides it out by its background's width: past the view's side edge.
+        var comboMessage = Make.Go("ComboMessage", combat, -160, 70).AddComponent<ComboMessage>();
+        comboMessage.Background = Make.Sliced(comboMessage, "Background", 100, 30);
+        combat.ComboMessage = Make.Fill(comboMessage);
         return combat;
     }
 

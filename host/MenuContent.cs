@@ -5,6 +5,7 @@ using UnityEngine;
 public static partial class Content
 {
     public static Food Berry;
+    public static Food Nut;
     public static LevelBadge Badge;
     public static SkillResetter Resetter;
     public static Egg MossEgg;
@@ -19,6 +20,11 @@ public static partial class Content
         Berry.Stat = EStat.Attack;
         Berry.Amount = 3;
         Berry.Price = 5;
+        Nut = Add(Prefab("RoastNut").AddComponent<Food>());
+        Nut.Name = "Roast Nut";
+        Nut.Stat = EStat.Defense;
+        Nut.Amount = 2;
+        Nut.Price = 5;
 
         Badge = Add(Prefab("LevelBadge").AddComponent<LevelBadge>());
         Badge.Name = "Level Badge";
@@ -48,6 +54,8 @@ public static partial class Content
         var items = new[] { Berry.gameObject, Badge.gameObject, Resetter.gameObject, MossEgg.gameObject, Crate.gameObject, Axe.gameObject, Ring.gameObject };
         StartingItems.AddRange(items);
         CheatItems.AddRange(items);
+        // Cheat items only: a second kind of meal, and the boots that nothing else hands out.
+        CheatItems.AddRange(new[] { Nut.gameObject, HighJumpBoots });
     }
 
     // An existing skill prefab by name.

@@ -60,13 +60,13 @@ public static partial class Content
         return Make.Sprite<tk2dSprite>(parent, name, x, 0).gameObject;
     }
 
-    // A transition the height of the area on the column at its left (x 0) or right (x 464) edge; 32 wide so that
-    // walking left meets it before the area's wall stops the player.
+    // A transition the height of the area on the column at its left (x 0) or right (x 464) edge; 24 wide so that
+    // walking left meets it before the area's wall stops the player, and one arriving through it (16 inside) stands clear.
     static void Edge(string name, float x)
     {
         var go = Make.Go(name, (Transform)null, x, 160);
         go.layer = Scenes.LayerInteract;
-        go.AddComponent<BoxCollider2D>().size = new Vector2(32, 320);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(24, 320);
         go.AddComponent<Transition>();
     }
 }

@@ -36,12 +36,15 @@ public static partial class Scenes
         // Inside the list, so it closes with it.
         selector.Header = Make.Text(selector.MenuList, "Header", 0, 110);
         selector.Summaries = Summaries(selector.MenuList);
-        selector.FoodTooltip = Make.Go("FoodTooltip", selector, 0, -110).AddComponent<FoodTooltip>();
+        // FoodTooltip slides its Background between the tooltip's own local spot and one width to the right of it,
+        // out of view: the tooltip sits at (0, 0) of its spot, and the meal texts hang under the Background.
+        var foodSpot = Make.Go("FoodTooltipSpot", selector, 140, -110);
+        selector.FoodTooltip = Make.Go("FoodTooltip", foodSpot.transform).AddComponent<FoodTooltip>();
         selector.FoodTooltip.Background = Make.Tiled(selector.FoodTooltip, "Background", 200, 50);
         selector.FoodTooltip.FoodTexts = new List<tk2dTextMesh>();
         for (int i = 0; i < 3; i++)
         {
-            selector.FoodTooltip.FoodTexts.Add(Make.Text(selector.FoodTooltip, "Food" + (i + 1), 0, 14 - i * 14));
+            selector.FoodTooltip.FoodTexts.Add(Make.Text(selector.FoodTooltip.Background, "Food" + (i + 1), 0, 14 - i * 14));
         }
     }
 
@@ -57,7 +60,8 @@ public static partial class Scenes
             var go = Make.Go("Summary" + (i + 1), list, -130 + (i % 3) * 130, 30 - (i / 3) * 60);
             var summary = Make.Item<MonsterSummary>(go, "", 120, 50);
             summary.Root = Make.Go("Root", summary);
-            Make.Fill(summary, -12);
+            // An empty slot hides Root: its texts go with it.
+            Make.Fill(summary, -12, summary.Root.transform);
             summaries.Add(summary);
         }
         return summaries;
@@ -81,7 +85,7 @@ public static partial class Scenes
         party.MonsterTooltipAnim = tooltip.AddComponent<UIOpeningAnim>();
         party.MonsterTooltip = Make.Item<MonsterSummary>(Make.Go("Card", tooltip.transform), "", 120, 50);
         party.MonsterTooltip.Root = Make.Go("Root", party.MonsterTooltip);
-        Make.Fill(party.MonsterTooltip, -12);
+        Make.Fill(party.MonsterTooltip, -12, party.MonsterTooltip.Root.transform);
         return party;
     }
 
@@ -103,7 +107,7 @@ public static partial class Scenes
             card.SelectedMonsterColors = new List<Color> { new Color(1f, 0.8f, 0.3f), new Color(0.5f, 0.8f, 1f), new Color(0.6f, 1f, 0.6f) };
             card.SelectedBackgroundColors = new List<Color>(card.SelectedMonsterColors);
             card.InactiveBackgroundColor = new Color(0.3f, 0.3f, 0.3f);
-            Make.Fill(card, 30);
+            Make.Fill(card, 30, card.Root.transform);
             card.MonsterAnimator = card.MonsterSprite.gameObject.AddComponent<tk2dSpriteAnimator>();
             card.MenuItem.boundingSprite = card.Background;
             start.MonsterCards.Add(card);
@@ -116,7 +120,7 @@ public static partial class Scenes
             card.SkillsRoot = Make.Go("Skills", card, 40, 0);
             card.PassivePrefab = Content.Effect;
             card.BaseStats = StatsView(card, -20, 0);
-            Make.Fill(card, 24);
+            Make.Fill(card, 24, card.Root.transform);
             card.MonsterAnimator = card.MonsterSprite.gameObject.AddComponent<tk2dSpriteAnimator>();
             start.EnemyCards.Add(card);
         }

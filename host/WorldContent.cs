@@ -1,5 +1,5 @@
 // World content (J17, J18, J20): champions, the infinity arena's monsters, and the stronghold's teleporter,
-// champion, arena, army and bard NPCs at x 380..640; a teleporter in each of the other areas.
+// champion keeper, arena, army and bard NPCs and the three champions at x 400..652; a teleporter in each of the other areas.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -107,17 +107,21 @@ public static partial class Content
         song.Audio = BardSong;
         WorldScript(bard, song);
 
-        // A champion to beat first: Interact starts its fight; a win records its score.
-        var champion = WorldNpc("ChampionHornedBrute", 579);
-        var start = ScriptableObject.CreateInstance<StartCombatAction>();
-        start.MonsterEncounter = WorldEncounter(champion.transform, EEncounterType.Champion).gameObject;
-        start.MonsterEncounter.GetComponent<MonsterEncounter>().PredefinedMonsters = new MonsterEncounter.EncounterConfig
+        // The champions to beat first, one NPC each: Interact starts its fight; a win records its score.
+        int[] levels = { 12, 16, 14 };
+        for (int i = 0; i < Champions.Count; i++)
         {
-            level = 12,
-            weight = 1,
-            Monster = new[] { Champions[0] },
-        };
-        WorldScript(champion, start);
+            var champion = WorldNpc("Champion" + Champions[i].name.Replace(" ", ""), 579 + i * 36.5f);
+            var start = ScriptableObject.CreateInstance<StartCombatAction>();
+            start.MonsterEncounter = WorldEncounter(champion.transform, EEncounterType.Champion).gameObject;
+            start.MonsterEncounter.GetComponent<MonsterEncounter>().PredefinedMonsters = new MonsterEncounter.EncounterConfig
+            {
+                level = levels[i],
+                weight = 1,
+                Monster = new[] { Champions[i] },
+            };
+            WorldScript(champion, start);
+        }
     }
 
     static void WorldTeleporterIn(string scene, float x)

@@ -62,6 +62,8 @@ public class CombatEndTests : CombatPlay
         }
         Keys("wait 300");
         Assert.True(Exploring);
+        // The fight's menu, mana, skill tooltip and combo message have left the screen.
+        Assert.Equal(new[] { "build 0.1.1" }, Game.Screen());
         Assert.False(Combat.WonCombat);
         Assert.Equal(imp.MaxHealth, imp.CurrentHealth);
 

@@ -85,10 +85,8 @@ public class CombatTests : CombatPlay
         // The level button opens the lower levels of Bolt; level 1 costs 4 mana, not 12.
         // Holding the buff info key over Rally explains its buff.
         Keys("down");
-        Rewired.ReInput.players.GetPlayer(0).SetButton("BuffInfo", true);
-        Game.Wait(5);
-        Assert.Contains("might", Game.Screen());
-        Rewired.ReInput.players.GetPlayer(0).SetButton("BuffInfo", false);
+        Game.Press("buffinfo", 5, () => Assert.Contains("might", Game.Screen()));
+        Assert.DoesNotContain("might", Game.Screen());
         Keys("up");
         Monster sprite = Party("Wind Sprite");
         int mana = sprite.CurrentMana;

@@ -12,20 +12,6 @@ public class ExploreTests : StoryPlay
     static float EncounterProgress => (float)typeof(RandomMonsterEncounters)
         .GetField("distanceAccumulatedPercent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
-    // Holds left or right until the area changes, then lets it settle.
-    void WalkOff(string key)
-    {
-        string scene = GameController.Instance.CurrentSceneName;
-        var input = Rewired.ReInput.players.GetPlayer(0);
-        input.SetAxis("Horizontal", key == "left" ? -1 : 1);
-        for (int i = 0; i < 300 && GameController.Instance.CurrentSceneName == scene; i++)
-        {
-            Game.Wait(1);
-        }
-        input.SetAxis("Horizontal", 0);
-        Keys("wait 30");
-    }
-
     float JumpHeight()
     {
         float floor = At.y, top = floor;
@@ -59,11 +45,11 @@ public class ExploreTests : StoryPlay
     }
 
     [Fact]
-    public void TheHighJumpBootsJumpHigher()
+    public void TheHighJumpBootsFromTheCheatItemsJumpHigher()
     {
-        NewGame();
+        Game.Start(true);
         float plain = JumpHeight();
-        Player.Inventory.AddItem(Content.HighJumpBoots.GetComponent<BaseItem>());
+        Keys("i");
         Assert.True(JumpHeight() > plain + 20);
     }
 
@@ -104,7 +90,7 @@ public class ExploreTests : StoryPlay
     }
 
     [Fact]
-    public void TransitionsLeadToTheCellBesideThemAndWaitUntilThePlayerIsClear()
+    public void TransitionsLeadToTheCellBesideThemAndThePlayerArrivesClearOfThem()
     {
         NewGame();
         Assert.Equal(EDirection.Right, GameController.Instance.Transions.Single().GetDoorDirection());
@@ -113,10 +99,8 @@ public class ExploreTests : StoryPlay
         WalkOff("left");
         Assert.Equal("MountainPath_Intro", GameController.Instance.CurrentSceneName);
         Assert.InRange(At.x, 440, 448);
-        Transition back = GameController.Instance.Transions.Single();
-        Assert.True(back.Disabled);
-        Keys("left 5");
-        Assert.False(back.Disabled);
+        // Disabled on arrival, the way back opens again at once: the player stands clear of it.
+        Assert.False(GameController.Instance.Transions.Single().Disabled);
         Assert.True(Player.Minimap.GetMapEntry("MountainPath_Intro").IsExplored(0, 0));
     }
 

@@ -53,9 +53,12 @@ public class MenuTests : Play
         Assert.Same(Content.Berry, turtle.RecentMeals.Single());
         Assert.Equal(0, Inventory.GetItemQuantity(Content.Berry));
         Assert.Contains("Sweet Berry x0", Screen);
+        Assert.Contains("---", Game.Screen());
+        Keys("cancel", "wait 10");
+        Assert.DoesNotContain("---", Game.Screen());
 
-        // Back to the list, up to the egg, hatch it, and call the monster "Moss SlimeA".
-        Keys("cancel", "up", "confirm", "wait 5", "confirm", "wait 30");
+        // Up to the egg, hatch it, and call the monster "Moss SlimeA".
+        Keys("up", "confirm", "wait 5", "confirm", "wait 30");
         Assert.Contains(". .", Game.Screen());
         Keys("wait 60", "confirm", "wait 5");
         Assert.Contains("Name Monster", Screen);
@@ -90,6 +93,11 @@ public class MenuTests : Play
         Assert.Null(turtle.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon));
         Assert.Equal(1, Inventory.GetItemQuantity(Content.Axe));
         Assert.Contains("> empty", Screen);
+
+        // The ring's tooltip shows no attack value: the axe's 9 went with the weapon layout.
+        Keys("down", "confirm", "wait 5");
+        Assert.Contains("> Guard Ring", Game.Screen());
+        Assert.DoesNotContain("9", Game.Screen());
     }
 
     // The inventory holds only this job's items: egg, berry, crate, tonic, badge | potion.
@@ -204,17 +212,15 @@ public class MenuTests : Play
         Content.Resetter.Use(turtle);
         Assert.Equal(points + learned, turtle.SkillManager.SkillPoints);
 
-        // Only the last three meals count.
-        int attack = turtle.CurrentStats.attack;
-        Food cake = Item<Food>("Cake");
-        cake.Amount = 10;
+        // Only the last three meals count, newest first.
+        int attack = turtle.CurrentStats.attack, defense = turtle.CurrentStats.defense;
         for (int i = 0; i < 3; i++)
         {
             Content.Berry.Use(turtle);
         }
-        turtle.Feed(cake);
-        Assert.Equal(new[] { "Cake", "Sweet Berry", "Sweet Berry" }, turtle.RecentMeals.Select(f => f.Name));
-        Assert.Equal(attack + 16, turtle.CurrentStats.attack);
+        Content.Nut.Use(turtle);
+        Assert.Equal(new[] { "Roast Nut", "Sweet Berry", "Sweet Berry" }, turtle.RecentMeals.Select(f => f.Name));
+        Assert.Equal((attack + 6, defense + 2), (turtle.CurrentStats.attack, turtle.CurrentStats.defense));
 
         // The badge: a monster at its top level can't be picked; on the turtle, one level up.
         Party.Active[1].SetLevel(15);

@@ -22,6 +22,20 @@ public abstract class StoryPlay : Play
         Keys(Ada);
         Keys("wait 90");
     }
+
+    // Holds left or right until the area changes, then lets it settle.
+    protected void WalkOff(string key)
+    {
+        string scene = GameController.Instance.CurrentSceneName;
+        var input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetAxis("Horizontal", key == "left" ? -1 : 1);
+        for (int i = 0; i < 300 && GameController.Instance.CurrentSceneName == scene; i++)
+        {
+            Game.Wait(1);
+        }
+        input.SetAxis("Horizontal", 0);
+        Keys("wait 30");
+    }
 }
 
 public class NewGameTests : StoryPlay
@@ -49,13 +63,12 @@ public class NewGameTests : StoryPlay
     }
 
     [Fact]
-    public void AUsedSlotAsksBeforeItIsOverwritten()
+    public void AUsedSlotAsksBeforeItIsOverwrittenAndTheNewPartyShowsAlone()
     {
-        NewGame();
-        Keys("right 120", "wait 30");
+        // Quit saves the debug start's party of three to the first slot.
+        Game.Start(true);
+        Keys("menu", "up", "confirm", "wait 90");
         Assert.True(File.Exists(SaveFile));
-
-        Game.Start(false);
         Assert.Contains("> Continue", Game.Screen());
         Keys("up", "confirm", "confirm");
         Assert.Contains("Delete existing progress?", Screen);
@@ -66,6 +79,11 @@ public class NewGameTests : StoryPlay
         Assert.DoesNotContain("Name your character", Screen);
         Keys("confirm", "confirm");
         Assert.Contains("Name your character", Screen);
+
+        // The old party's cards are empty.
+        Keys(Ada);
+        Keys("wait 750", "menu");
+        Assert.Equal(new[] { "  Lvl 1" }, Game.Screen().Where(t => t.Contains("Lvl")));
     }
 
     [Fact]

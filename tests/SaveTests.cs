@@ -9,9 +9,11 @@ public class SaveTests : StoryPlay
     public void QuitSavesTheGameAndContinueRestoresIt()
     {
         NewGame();
-        // The intro, then off the right edge into the next area, which autosaves.
-        Keys("wait 660", "right 120", "wait 30");
-        Assert.Equal("MountainPath_North1", GameController.Instance.CurrentSceneName);
+        // The intro, then off the right edge into the next area and back, which autosaves at the intro's edge.
+        Keys("wait 660");
+        WalkOff("right");
+        WalkOff("left");
+        Assert.Equal("MountainPath_Intro", GameController.Instance.CurrentSceneName);
         Assert.True(File.Exists(SaveFile));
 
         // Changed after the autosave: only Quit's save keeps it.
@@ -37,7 +39,8 @@ public class SaveTests : StoryPlay
         Assert.Contains("> Lvl 2", Game.Screen());
         Keys("confirm", "wait 90");
 
-        Assert.Equal("MountainPath_North1", GameController.Instance.CurrentSceneName);
+        // Loaded at the edge, the player stays in the intro.
+        Assert.Equal("MountainPath_Intro", GameController.Instance.CurrentSceneName);
         Assert.Equal(position, Player.transform.position);
         Assert.Equal(("Ada", 150, 3), (Player.PlayerName, Player.Gold, Player.Inventory.GetItemQuantity(potion)));
         Monster loaded = Player.Monsters.Familiar;
@@ -49,8 +52,8 @@ public class SaveTests : StoryPlay
         Assert.Same(staff, loaded.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon));
         Assert.True(ProgressManager.Instance.GetBool("IntroPlayed"));
         Assert.Equal(3, ProgressManager.Instance.GetInt("Bridges"));
-        Assert.True(Player.Minimap.GetMapEntry("MountainPath_Intro").IsExplored(0, 0));
-        Assert.Equal("MountainPath_North1", Player.Minimap.CurrentEntry.MapData.SceneName);
+        Assert.True(Player.Minimap.GetMapEntry("MountainPath_North1").IsExplored(0, 0));
+        Assert.Equal("MountainPath_Intro", Player.Minimap.CurrentEntry.MapData.SceneName);
         Assert.True(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Exploring));
     }
 

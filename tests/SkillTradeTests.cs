@@ -167,11 +167,14 @@ public class SkillTradeTests : Play
         Assert.Contains("> Iron Sword 2 (disabled)", Game.Screen());
         Assert.True(Turtle.CurrentStats.attack > attack);
 
-        // The last upgrade empties the list: the question goes, one cancel leaves, and the menu reopens without materials.
+        // The last upgrade empties the list: the question goes, one cancel leaves with the tooltips, and the menu
+        // reopens without materials.
         Inventory.AddItem(Ore, 2);
         Keys("cancel", "wait 20", "interact", "wait 20", "confirm", "wait 10", "confirm", "wait 10");
         Assert.DoesNotContain("Upgrade?", Screen);
-        Keys("cancel", "wait 20", "interact", "wait 20");
+        Keys("cancel", "wait 20");
+        Assert.DoesNotContain("Iron Sword", Screen);
+        Keys("interact", "wait 20");
         Assert.DoesNotContain("3/", Screen);
     }
 }

@@ -113,6 +113,24 @@ public class WorldTests : Play
     }
 
     [Fact]
+    public void BeatingTheThreeChampionsRaisesTheKeeperRankAfterTheLastWin()
+    {
+        Game.Start(true);
+        Keys("right 40", "right 10", "right 10", "right 10", "right 10");
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.DoesNotContain("Rank increased!", Screen);
+            Keys("right 10", "interact", "wait 30");
+            Assert.Contains("Lvl " + new[] { 12, 16, 14 }[i] + " " + Champion(i).Name, Screen);
+            Keys("wait 60", "confirm", "down", "confirm", "down", "confirm", "wait 60", "o", "wait 90");
+            // The result, the rewards, the experience.
+            Keys("confirm", "wait 60", "confirm", "wait 60", "confirm", "wait 60");
+        }
+        Assert.Contains("Rank increased!", Screen);
+        Assert.Equal(EKeeperRank.KeeperNovice, PlayerController.Instance.Rank.GetKeeperRank());
+    }
+
+    [Fact]
     public void InfinityArenaStartsRoundsOfRandomEnemiesAndPaysByTheLevelReached()
     {
         Game.Start(true);
@@ -134,18 +152,22 @@ public class WorldTests : Play
             Assert.True(arena.CurrentLevel > level);
         }
 
-        // The end of a run at level 20 pays 4 commons and 2 loot boxes.
+        // The party falls in the fifth round: the run ends at level 30, which pays 7 commons (4 rows) and 4 loot boxes.
         var commons = arena.LowRewards.Distinct().Select(r => r.GetComponent<BaseItem>()).ToList();
         int Held() => commons.Sum(item => PlayerController.Instance.Inventory.GetItemQuantity(item));
         int held = Held();
-        arena.CurrentLevel = 20;
-        arena.FinishInfinityArena();
-        Keys("wait 20");
-        Assert.Contains("You reached level 20 in the Infinity Arena!", Screen);
+        Keys("confirm", "down", "confirm", "down", "confirm", "wait 60");
+        for (int i = 0; i < 200 && !Screen.Contains("You reached level 30 in the Infinity Arena!"); i++)
+        {
+            Keys(i % 2 == 0 ? "confirm" : "wait 40");
+        }
         Keys("confirm", "wait 20");
-        Assert.Equal(held + 4, Held());
-        Assert.Equal(2, PlayerController.Instance.Inventory.GetItemQuantity(arena.LootBox.GetComponent<BaseItem>()));
-        Assert.Contains("Arena Chest", Screen);
+        Assert.Equal(held + 7, Held());
+        Assert.Equal(4, PlayerController.Instance.Inventory.GetItemQuantity(arena.LootBox.GetComponent<BaseItem>()));
+        Assert.Contains("  Arena Chest", Game.Screen());
+        Assert.Contains("> Continue", Game.Screen());
+        Keys("confirm", "wait 20");
+        Assert.True(Exploring);
     }
 
     [Fact]
