@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Skill screen icon of a base skill (one the monster
-/// always has); the selection frame can point at it.
+/// Skill screen icon of a base skill (one the monster always has); the selection frame can point at
+/// it.
 /// </summary>
 public class BaseSkillIcon : MonoBehaviour, ISelectionViewSelectable
 {

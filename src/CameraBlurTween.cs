@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Camera blur that fades out over a given time (combat
-/// start); nothing is drawn, it only keeps the strength.
+/// Camera blur that fades out over a given time (combat start); nothing is drawn, it only keeps the
+/// strength.
 /// </summary>
 public class CameraBlurTween : MonoBehaviour
 {

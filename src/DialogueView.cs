@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Dialogue box: a speaker's title and a text; confirm
-/// (or the auto-close time) closes it and calls back.
+/// Dialogue box: a speaker's title and a text; confirm (or the auto-close time) closes it and calls
+/// back.
 /// </summary>
 public class DialogueView : MonoBehaviour
 {

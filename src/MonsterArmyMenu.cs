@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Monster army: shows the army's size and strength
-/// and lets the player send reserve monsters to it.
+/// Monster army: shows the army's size and strength and lets the player send reserve monsters to
+/// it.
 /// </summary>
 public class MonsterArmyMenu : MonoBehaviour
 {

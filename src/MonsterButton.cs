@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Small party screen button of one reserve monster;
-/// an empty button is hidden and cannot be chosen.
+/// Small party screen button of one reserve monster; an empty button is hidden and cannot be
+/// chosen.
 /// </summary>
 public class MonsterButton : MonsterMenuItem
 {

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A menu item standing for one party slot (active or
-/// reserve); base of MonsterSummary and MonsterButton.
+/// A menu item standing for one party slot (active or reserve); base of MonsterSummary and
+/// MonsterButton.
 /// </summary>
 public class MonsterMenuItem : MenuListItem
 {

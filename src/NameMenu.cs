@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Name entry: letters are picked from a MenuList grid; Delete
-/// or cancel removes the last one, Done hands the name back.
+/// Name entry: letters are picked from a MenuList grid; Delete or cancel removes the last one, Done
+/// hands the name back.
 /// </summary>
 public class NameMenu : MonoBehaviour
 {

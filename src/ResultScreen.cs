@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Combat result: the score parts, the total and the stars;
-/// continue grants the rewards, Close goes on to the exp screen.
+/// Combat result: the score parts, the total and the stars; continue grants the rewards, Close goes
+/// on to the exp screen.
 /// </summary>
 public class ResultScreen : MonoBehaviour
 {

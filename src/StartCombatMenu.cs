@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Combat start: shows the party's and the enemies'
-/// cards; the player picks up to three fighters in order.
+/// Combat start: shows the party's and the enemies' cards; the player picks up to three fighters in
+/// order.
 /// </summary>
 public class StartCombatMenu : MonoBehaviour
 {
@@ -36,7 +36,8 @@ public class StartCombatMenu : MonoBehaviour
         UpdateCards();
         MenuList.Open(true);
 
-        // The scripts that wait for this screen run as those after a fight do: the global one, then the encounter's.
+        // The scripts that wait for this screen run as those after a fight do: the global one, then
+        // the encounter's.
         GameController.Instance.GlobalScript.StartCombatScreen();
         ScriptOwner owner = CombatController.Instance.CurrentEncounter.GetComponent<ScriptOwner>();
         if (owner != null)

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Opens and closes a screen: a closed root is shrunk to zero scale (or
-/// switched off), sub elements pop in one list index after another.
+/// Opens and closes a screen: a closed root is shrunk to zero scale (or switched off), sub elements
+/// pop in one list index after another.
 /// </summary>
 public class UIOpeningAnim : MonoBehaviour
 {
