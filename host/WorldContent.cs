@@ -108,7 +108,6 @@ public static partial class Content
         WorldScript(bard, song);
 
         // The champions to beat first, one NPC each: Interact starts its fight; a win records its score.
-        int[] levels = { 12, 16, 14 };
         for (int i = 0; i < Champions.Count; i++)
         {
             var champion = WorldNpc("Champion" + Champions[i].name.Replace(" ", ""), 579 + i * 36.5f);
@@ -116,7 +115,7 @@ public static partial class Content
             start.MonsterEncounter = WorldEncounter(champion.transform, EEncounterType.Champion).gameObject;
             start.MonsterEncounter.GetComponent<MonsterEncounter>().PredefinedMonsters = new MonsterEncounter.EncounterConfig
             {
-                level = levels[i],
+                level = Champions[i].GetComponent<SkillManager>().ChampionSkills[0].GetComponent<PassiveChampion>().EncounterLevel,
                 weight = 1,
                 Monster = new[] { Champions[i] },
             };
