@@ -124,7 +124,7 @@ public class ActionHeal : ActionModifier
             // For several hits the parenthesis shows the total scaling, e.g. 3 hits at 0.5 show
             // "(150%)".
             string parens = HealTimings.Count > 1 ? "(" + HealTimings.Count * ScaleMagic * 100f + "%) " : string.Empty;
-            text += GameDefines.FormatTextAsInfo((ScaleMagic * 100f).ToString() + "% ") + parens + "magic value";
+            text += (HealAmount > 0 ? " + " : string.Empty) + GameDefines.FormatTextAsInfo((ScaleMagic * 100f).ToString() + "% ") + parens + "magic value";
         }
 
         return text;

@@ -17,6 +17,7 @@ public class ActionParticle : ActionModifier
     public bool TriggerOnEverySingleTarget = true;
 
     protected List<GameObject> particleGOs = new List<GameObject>();
+    protected List<Monster> particleTargets = new List<Monster>();
     protected int targetCount = 1;
 
     protected float timer;
@@ -134,6 +135,10 @@ public class ActionParticle : ActionModifier
                 // Maps the particle's index to the index-th living monster by skipping dead
                 // entries before it.
                 int index = particleGOs.IndexOf(particleGO);
+                // Each particle keeps the target found when it spawned, so a target dying later
+                // shifts no particle onto another target or past the list's end.
+                if (index < particleTargets.Count)
+                    return GetTargetPosition(particleTargets[index]);
                 int listOffset = 0;
                 for (int i = 0; i <= index + listOffset; ++i)
                 {
@@ -142,6 +147,7 @@ public class ActionParticle : ActionModifier
                 }
 
                 Monster target = list.Monsters[index + listOffset];
+                particleTargets.Add(target);
                 return GetTargetPosition(target);
             }
             else

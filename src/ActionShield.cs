@@ -123,7 +123,7 @@ public class ActionShield : ActionModifier
             text += GameDefines.FormatTextAsInfo(ShieldAmount.ToString());
 
         if (ScaleDefense > 0f)
-            text += GameDefines.FormatTextAsInfo((ScaleDefense * 100f).ToString() + "%") + " defense value";
+            text += (ShieldAmount > 0 ? " + " : string.Empty) + GameDefines.FormatTextAsInfo((ScaleDefense * 100f).ToString() + "%") + " defense value";
 
         return text;
     }

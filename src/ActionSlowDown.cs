@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Scales game time down by TimeScale for Duration after Delay, then restores the previous scale.
+/// Scales game time down by TimeScale for Duration after Delay, then takes its factor out again.
 /// </summary>
 public class ActionSlowDown : ActionModifier
 {
@@ -46,8 +46,9 @@ public class ActionSlowDown : ActionModifier
 
     private void FastenUp()
     {
-        // Restores the saved scale and disables itself so it does not run again.
-        Time.timeScale = scaleBeforeSlowdown;
+        // Divides its own factor back out, so overlapping slowdowns may end in any order; then
+        // disables itself so it does not run again.
+        Time.timeScale /= TimeScale;
         enabled = false;
     }
 }

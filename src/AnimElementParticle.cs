@@ -28,7 +28,7 @@ public class AnimElementParticle : MonoBehaviour
             Debug.Log("No particle system! " + this.name + " - " + ParticleEffect.name);
         }
 
-        if (ParticleEffect.GetComponent<ParticleSystem>() != null)
+        if (ParticleEffect.GetComponent<ParticleSystem>() == null)
         {
             Debug.Log("No ParticleSystem! " + this.name + " - " + gameObject.name);
         }

@@ -62,6 +62,10 @@ public class BuffView : MonoBehaviour
 	{
 		CurrentBuffDisplayTimer = 0.0f;
 		CurrentDebuffDisplayTimer = 0.0f;
+		isDisplayingHighlightedBuff = false;
+		isDisplayingHighlightedDebuff = false;
+		highlightQueue.Clear();
+		debuffHighlightQueue.Clear();
 
 		// Backwards loop only mirrors the removal loops; Destroy is deferred to end of frame, so
 		// the list is cleared explicitly.

@@ -46,8 +46,9 @@ public class ColorTween : MonoBehaviour
 
 
     /// <summary>
-    /// A queued tween waits until the current one ends. A non-queued tween replaces the current one
-    /// at once and the queue is kept. Either way the component is re-enabled.
+    /// A queued tween waits until the current one ends; with none running it starts at once. A
+    /// non-queued tween replaces the current one at once and the queue is kept. Either way the
+    /// component is re-enabled.
     /// </summary>
     public void Init(Color startColor, Color endColor, float duration, Type type = Type.Linear, float delay = 0, int priority = 0, bool queued = false)
     {
@@ -59,7 +60,7 @@ public class ColorTween : MonoBehaviour
         newTween.delay      = delay;
         newTween.priority   = priority;
 
-        if(queued)
+        if(queued && enabled && currentTween != null)
         {
             if(QueuedTweens == null)
                 QueuedTweens = new List<ColorTweenData>();
@@ -83,6 +84,7 @@ public class ColorTween : MonoBehaviour
 
         if(tween.delay == 0)
         {
+            currentDelay = 0;
             SetColor(GetStartColor());
         } 
         else 
@@ -231,7 +233,7 @@ public class ColorTween : MonoBehaviour
             currentDelay -= Time.deltaTime;
             if(currentDelay <= 0)
             {
-                SetColor(currentTween.startColor);
+                SetColor(GetStartColor());
             }
         }
         else

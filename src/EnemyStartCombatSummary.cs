@@ -70,6 +70,7 @@ public class EnemyStartCombatSummary : MonoBehaviour {
                 skill.gameObject.SetActive(false);
             }
 
+            monsterVisuals.Init(monster);
             for (int i = 0; i < monster.SkillManager.Passives.Count; i++) {
                 if (i >= skills.Count) {
                     GameObject newSkill = GameObject.Instantiate<GameObject>(PassivePrefab);
@@ -82,7 +83,6 @@ public class EnemyStartCombatSummary : MonoBehaviour {
                 var sprite = skills[i];
                 sprite.gameObject.SetActive(true);
 
-                monsterVisuals.Init(monster);
                 int row = i / 2;
                 int column = i % 2; //0 - left; 1 - right
 

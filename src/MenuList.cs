@@ -171,6 +171,8 @@ public class MenuList : MonoBehaviour
 		{
 			this.SetSelecting(false, 0f);
 		}
+		// A pending selecting delay is dropped too, so the closed menu takes no input.
+		this.selectingDelay = 0f;
 		if (animate && this.UseOpeningAnim)
 		{
 			this.OpeningAnim.Close(disableGameObject);

@@ -198,6 +198,7 @@ public class MenuListItem : MonoBehaviour, ISelectionViewSelectable
 				string iconInfo = displayable.GetIconInfo();
 				if (iconInfo != string.Empty)
 				{
+					this.iconInfo.gameObject.SetActive(true);
 					this.iconInfo.text = iconInfo;
 				}
 				else

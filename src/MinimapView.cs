@@ -61,7 +61,7 @@ public class MinimapView : MonoBehaviour
         {
             // On the title screen the map starts pushed 150 units off to the right, the same spot
             // Hide uses.
-            transform.position = initialPosition + Vector3.right * 150f;
+            transform.localPosition = initialPosition + Vector3.right * 150f;
         }
     }
 

@@ -259,6 +259,10 @@ public class MonsterAI : MonoBehaviour
 
     private ITargetable PickAllyTarget(BaseAction action)
     {
+        // A heal goes to the ally it was picked for, while that ally lives.
+        if (action.GetComponent<ActionHeal>() != null && healTarget != null && !healTarget.IsDead())
+            return healTarget;
+
         int count = GameController.Instance.Combat.Enemies.Count;
         Monster pickedTarget = null;
         float highestRating = -1.0f;

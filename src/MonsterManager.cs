@@ -186,11 +186,11 @@ public class MonsterManager : MonoBehaviour
             saveGameData.InactiveMonster.Add(monsterSaveGameData);
         }
 
-        // The familiar's index is saved as one number: 0 to 5 for Active, 6 and up for Inactive.
+        // The familiar's index is saved as one number: 0 to 5 for Active, 6 and up for Inactive,
+        // -1 for none.
         saveGameData.FamiliarIndex = Active.IndexOf(Familiar);
-        if (saveGameData.FamiliarIndex == -1)
+        if (saveGameData.FamiliarIndex == -1 && Familiar != null)
         {
-            // If the familiar is in neither list, this gives -1 + 6 = 5.
             saveGameData.FamiliarIndex = Inactive.IndexOf(Familiar) + 6;
         }
     }
@@ -217,9 +217,13 @@ public class MonsterManager : MonoBehaviour
         {
             Familiar = Inactive[saveGameData.FamiliarIndex - 6];
         }
-        else
+        else if (saveGameData.FamiliarIndex >= 0)
         {
             Familiar = Active[saveGameData.FamiliarIndex];
+        }
+        else
+        {
+            Familiar = null;
         }
     }
 }

@@ -50,6 +50,7 @@ public class MonsterSelectedView : UnityEngine.MonoBehaviour
     public void Cleanup()
     {
         state.SetState(States.Inactive, 0f);
+        ColorTween.EndTween(monster.gameObject, true, false, 2);
         for (int i = 0; i < SpritesCount; i++)
         {
             sprites[i].gameObject.SetActive(false);

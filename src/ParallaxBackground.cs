@@ -43,12 +43,13 @@ public class ParallaxBackground : MonoBehaviour {
 
         // Shifting background depending on camera position.
         Vector3 bgPos = (cam.transform.position + new Vector3(-screenOffset.x * 480f, -screenOffset.y * 320f, 0)) * scrollMultiplicator - new Vector3 (offset.x, offset.y, 0);
-        // Wrapping scrolling horizontaly.
+        // Wrapping scrolling horizontaly; the remainder is taken positive so negative positions
+        // wrap into the same half-tile range.
         if(repeatHorizontal)
-            bgPos.x = ((int)bgPos.x + bgWidth / 2) % bgWidth - bgWidth / 2;
+            bgPos.x = (((int)bgPos.x + bgWidth / 2) % bgWidth + bgWidth) % bgWidth - bgWidth / 2;
         // Wrapping scrolling verticaly.
         if(repeatVertical)
-            bgPos.y = ((int)bgPos.y + bgHeight / 2) % bgHeight - bgHeight / 2;
+            bgPos.y = (((int)bgPos.y + bgHeight / 2) % bgHeight + bgHeight) % bgHeight - bgHeight / 2;
         // Calculating center position of the camera.
         bgPos = cam.transform.position - bgPos;
         // Truncation to whole units avoids sub-pixel shimmer; z is kept so draw order stays as

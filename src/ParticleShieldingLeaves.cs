@@ -17,6 +17,10 @@ public class ParticleShieldingLeaves : ParticleActionModifier
             // phase.
             this.customData1[particleIndex] = new Vector4(Mathf.Sin(random) * RandomTargetOffset, Mathf.Cos(random) * RandomTargetOffset, 0, RotationOffset.Random());
         }
+        else
+        {
+            this.customData1[particleIndex] = new Vector4(0, 0, 0, RotationOffset.Random());
+        }
     }
 
     protected override void UpdateParticles(int particlesAlive)

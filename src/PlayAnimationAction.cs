@@ -14,6 +14,7 @@ public class PlayAnimationAction : ScriptAction
 		tk2dSpriteAnimationClip.WrapMode mode = GetTarget(Target).GetComponent<tk2dSpriteAnimator>().CurrentClip.wrapMode;
 		// Looping wrap modes never stop by themselves, so waiting on them would hang the script.
 		if (mode == tk2dSpriteAnimationClip.WrapMode.Loop
+			|| mode == tk2dSpriteAnimationClip.WrapMode.LoopSection
 			|| mode == tk2dSpriteAnimationClip.WrapMode.RandomLoop
 			|| mode == tk2dSpriteAnimationClip.WrapMode.PingPong)
 		{

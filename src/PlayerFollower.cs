@@ -89,9 +89,13 @@ public class PlayerFollower : UnityEngine.MonoBehaviour
     public void Unpause()
     {
         Animator.Resume();
-        foreach (UnityEngine.ParticleSystem particle in ParticleEffects)
+        // A hidden follower keeps its particles stopped.
+        if (isVisible)
         {
-            particle.Play();
+            foreach (UnityEngine.ParticleSystem particle in ParticleEffects)
+            {
+                particle.Play();
+            }
         }
     }
 

@@ -57,6 +57,7 @@ public class PlayerPhysics : MonoBehaviour {
 		public bool descendingSlope;
 		public float slopeAngle, slopeAngleOld;
 		public Vector3 velocityOld;
+		public Vector2 moveDeltaOld;
 
 		public void Reset() {
 			above = below = false;
@@ -249,6 +250,7 @@ public class PlayerPhysics : MonoBehaviour {
 		Vector2 moveDelta = velocity * variableDeltaTime * (waterDrag);
 
 		collisions.velocityOld = velocity;
+		collisions.moveDeltaOld = moveDelta;
 		// Descending is tried first so a downhill step follows the slope before the walls and
 		// floor are checked.
 		if (moveDelta.y < 0) {
@@ -316,9 +318,9 @@ public class PlayerPhysics : MonoBehaviour {
 				if(i == 0 && slopeAngle <= MaxClimbAngle) {
 					if(collisions.descendingSlope) {
 						collisions.descendingSlope = false;
-						// Leaving a descent straight into a climb restarts from the unadjusted
-						// velocity.
-						moveDelta = collisions.velocityOld;
+						// Leaving a descent straight into a climb restarts from this frame's
+						// unadjusted move.
+						moveDelta = collisions.moveDeltaOld;
 					}
 
 					float distanceToSlopeStart = 0;

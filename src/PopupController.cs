@@ -299,13 +299,16 @@ public class PopupController : MonoBehaviour
     {
         if (item == ConfirmButton)
         {
-            if (confirmDelegate != null)
-            {
-                confirmDelegate();
-            }
+            // Closed before the handler runs, so a popup the handler opens stays open; a hatch
+            // request stays open for its hatching.
+            PopupDelegate confirmDelegate = this.confirmDelegate;
             if (completeHatchingDelegate == null)
             {
                 Close();
+            }
+            if (confirmDelegate != null)
+            {
+                confirmDelegate();
             }
         }
         else

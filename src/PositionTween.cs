@@ -54,7 +54,8 @@ public class PositionTween : MonoBehaviour
         newTween.type       = type;
         newTween.delay      = delay;
 
-        if(queued)
+        // A queued tween starts at once when nothing is running.
+        if(queued && enabled && currentTween != null)
         {
             if(QueuedTweens == null)
                 QueuedTweens = new List<PositionTweenData>();
@@ -74,6 +75,7 @@ public class PositionTween : MonoBehaviour
 
         if(tween.delay == 0)
         {
+            currentDelay = 0;
             transform.localPosition = tween.startPosition;
         } 
         else 

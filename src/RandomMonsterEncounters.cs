@@ -135,7 +135,7 @@ public class RandomMonsterEncounters : MonoBehaviour
                     {
                         Vector3 enemyPos = player.transform.position + Vector3.left * (possibleDistanceOffsets[k] - contrahentsDistance / 2) * player.Direction;
                         enemyPos.x += possiblePositionOffsets[i] * player.Direction;
-                        if (this.TestForLegalPosition(ref enemyPos, -player.Direction, true))
+                        if (this.TestForLegalPosition(ref enemyPos, -player.Direction, false))
                         {
                             // Both spots must be within 40 units of height of each other.
                             if (Mathf.Abs(contrahentPos.y - enemyPos.y) <= raycastCheckMaxHeightDifference)

@@ -79,7 +79,7 @@ public class RopeBridge : Interactable {
 	public void SpreadPlayerWeight(int direction, bool isFollower) {
 		if(direction == -1 && LeftLink != null) {
             if(isFollower)
-			    LeftLink.TargetFollowerWeight += Mathf.Max(0, TargetFollowerWeight - .03f);
+			    LeftLink.TargetFollowerWeight = Mathf.Max(0, TargetFollowerWeight - .03f);
             else
                 LeftLink.TargetPlayerWeight = Mathf.Max(0, TargetPlayerWeight - .03f);
             // Recursion runs to the chain end; a loop of links would never stop.
@@ -88,7 +88,7 @@ public class RopeBridge : Interactable {
             if(isFollower)
 			    RightLink.TargetFollowerWeight = Mathf.Max(0, TargetFollowerWeight - .03f);
             else
-			    RightLink.TargetPlayerWeight = Mathf.Max(0, TargetPlayerWeight - .04f);
+			    RightLink.TargetPlayerWeight = Mathf.Max(0, TargetPlayerWeight - .03f);
 			RightLink.SpreadPlayerWeight(direction, isFollower);
 		}
 	}

@@ -49,11 +49,11 @@ public class ScaleTween : MonoBehaviour
         newTween.duration   = duration;
         newTween.type       = type;
         newTween.delay      = delay;
-        // Enabled before queueing, so a queue-only call on a fresh component starts Update with a
-        // null currentTween.
+        // A queued tween starts at once when nothing is running.
+        bool running        = enabled && currentTween != null;
         enabled             = true;
 
-        if(queued)
+        if(queued && running)
         {
             if(QueuedTweens == null)
                 QueuedTweens = new List<ScaleTweenData>();
@@ -72,6 +72,7 @@ public class ScaleTween : MonoBehaviour
 
         if(tween.delay == 0)
         {
+            currentDelay = 0;
             transform.localScale = tween.startScale;
         } 
         else 

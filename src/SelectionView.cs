@@ -137,7 +137,8 @@ public class SelectionView : MonoBehaviour
 			}
 		}
 		
-		if (animate)
+		// With no earlier target the intro plays instead of the move.
+		if (animate && oldTarget != null)
 		{
 			State.SetState(States.Moving);
 		}
@@ -237,7 +238,7 @@ public class SelectionView : MonoBehaviour
 	{
         for(int i = 0; i < SELECTION_ARROW_COUNT; ++i)
         {
-            // Needs oldTarget to be non-null; Moving is entered on every animated SetTarget call.
+            // Moving is entered only by an animated SetTarget call that had an earlier target.
             Vector3 start = GetArrowPosition(oldTarget, i == 1 || i == 3, i == 2 || i == 3);
             Vector3 to = GetArrowPosition(target, i == 1 || i == 3, i == 2 || i == 3);
 

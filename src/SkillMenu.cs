@@ -183,6 +183,7 @@ public class SkillMenu : MonoBehaviour
             {
                 Close();
                 GameController.Instance.SFX.PlaySFX(GameController.Instance.SFX.SFXMenuCancel);
+                return;
             }
             int verticalDir = 0;
             // The axis sign is inverted so that pushing up gives -1, which moves to a lower tier
@@ -652,6 +653,9 @@ public class SkillMenu : MonoBehaviour
         int currentIndex = 0;
         foreach (FullSkillTreeView v in TreeViews)
         {
+            // Pooled trees past this creature's are hidden and keep their old counts.
+            if (TreeViews.IndexOf(v) >= skillTreeCount)
+                break;
             if (v.GetByTier(icon.SkillTreeView.Tier) == icon.SkillTreeView)
             {
                 currentIndex = maxCount + icon.IndexOfActive;
@@ -689,7 +693,7 @@ public class SkillMenu : MonoBehaviour
 
         int iconOffset = Mathf.Max((maxCount - baseSkillCount) / 2, 0);
 
-        for (int i = 0; i < trees; i++)
+        for (int i = 0; i <= trees; i++)
         {
             FullSkillTreeView v = TreeViews[i];
             if (iconOffset + index < currentIndex + v.GetByTier(tier).SkillCount)

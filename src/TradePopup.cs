@@ -103,9 +103,9 @@ public class TradePopup : MonoBehaviour
    private int GetItemPrice()
    {
       float sellMultiplier = (Sell) ? 0.5f : 1f;
-      // Sell total is rounded from half price times quantity, e.g. price 15 x 3 selling gives
-      // 22.5, rounded to 22.
-      return Mathf.RoundToInt(sellMultiplier * Item.Price * Quantity);
+      // Sell total is rounded down from half price times quantity, as the trade list rounds its
+      // half price, e.g. price 15 x 3 selling gives 22.5, rounded down to 22.
+      return Mathf.FloorToInt(sellMultiplier * Item.Price * Quantity);
    }
 
    // functions ------

@@ -13,6 +13,7 @@ public class tk2dSpriteAnimationClip
     public enum WrapMode
     {
         Loop,
+        LoopSection,
         Once,
         PingPong,
         RandomLoop,
