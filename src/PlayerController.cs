@@ -405,9 +405,8 @@ public class PlayerController : MonoBehaviour {
 		Monsters.LoadGame(saveGameData);
 		Minimap.LoadGame(saveGameData);
 		Physics.LoadGame(saveGameData);
-		// Expects a familiar to exist after the monsters are loaded; GetFamiliarName is the
-		// null-tolerant path.
-		Follower.GetComponent<NPC>().Name = Monsters.Familiar.Name;
+		// A save without a familiar leaves the follower's name empty.
+		Follower.GetComponent<NPC>().Name = GetFamiliarName();
 
 		// Goes through SetDirection so the sprite flip matches the loaded direction.
 		SetDirection(saveGameData.Direction);

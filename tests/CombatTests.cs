@@ -180,6 +180,30 @@ public class CombatTests : CombatPlay
         // Hex casts two poisons, but without a passive that raises the cap only one stack lands.
         Keys("down", "down", "confirm", "wait 5", "confirm", "wait 90");
         Assert.Equal(1, imp.BuffManager.GetDebuffStackCount(BuffManager.DebuffType.Poison));
+
+        // A health bar cleaned up while it highlights a buff shows the first buff of its next fight.
+        HealthBar bar = pup.HealthBar;
+        pup.BuffManager.AddBuff(BuffManager.BuffType.Sorcery);
+        bar.Cleanup();
+        bar.Init(pup);
+        pup.BuffManager.AddBuff(BuffManager.BuffType.Glory);
+        Assert.True(bar.BuffView.BuffIcon.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void OverlappingSlowdownsGiveTheGameItsSpeedBack()
+    {
+        StartEncounterCombat();
+        var first = new GameObject("Slow").AddComponent<ActionSlowDown>();
+        var second = new GameObject("Slower").AddComponent<ActionSlowDown>();
+        second.Delay = 0.01f;
+        second.Duration = 2f;
+        Keys("wait 1");
+        Assert.Equal(0.01f, Time.timeScale, 4);
+        // The first ends before the second; then both factors are out again.
+        Keys("wait 90");
+        Assert.False(second.enabled);
+        Assert.Equal(1f, Time.timeScale, 4);
     }
 
     [Fact]

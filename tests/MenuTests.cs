@@ -241,5 +241,13 @@ public class MenuTests : Play
         Assert.Contains("Obtained", Screen);
         Assert.Equal(loot + 1, Inventory.GetItemQuantity(Content.Berry) + Inventory.GetItemQuantity(Content.Badge));
         Assert.Equal(0, Inventory.GetItemQuantity(Content.Crate));
+
+        // A request's Yes may open the next popup, which stays until it is confirmed.
+        Keys("confirm", "wait 10", "cancel", "wait 10", "cancel", "wait 20");
+        PopupController.Instance.ShowRequest("Ask", "Go on?", () => PopupController.Instance.ShowMessage("Next", "The follow-up"));
+        Keys("wait 10", "confirm", "wait 10");
+        Assert.Contains("The follow-up", Screen);
+        Keys("confirm", "wait 10");
+        Assert.DoesNotContain("The follow-up", Screen);
     }
 }

@@ -58,6 +58,16 @@ public class SaveTests : StoryPlay
     }
 
     [Fact]
+    public void APartyWithoutAFamiliarLoadsWithoutOne()
+    {
+        Game.Start(true);
+        Player.Monsters.Familiar = null;
+        Keys("menu", "up", "confirm", "wait 90", "confirm", "confirm", "wait 60");
+        Assert.Equal(3, Player.Monsters.Active.Count);
+        Assert.Null(Player.Monsters.Familiar);
+    }
+
+    [Fact]
     public void TheSlotListSkipsEmptyAndUnreadableSlots()
     {
         Game.Start(true);

@@ -29,6 +29,39 @@ public class StartTests : Play
     }
 
     [Fact]
+    public void TweensQueuedOnAnIdleObjectStartAtOnceAndANewTweenDropsAnOldDelay()
+    {
+        Game.Start(false);
+        var sprite = new GameObject("Tweened").AddComponent<tk2dSprite>();
+        GameObject go = sprite.gameObject;
+        ColorTween.QueueTween(go, Color.white, Color.black, 1f);
+        ScaleTween.QueueTween(go, Vector2.one * 3, Vector2.one, 1f);
+        Game.Wait(15);
+        Assert.Equal(0.5f, sprite.color.r, 1);
+        Assert.Equal(2f, go.transform.localScale.x, 1);
+
+        // An ended endless pulse stays ended behind a queued tween.
+        ColorTween.StartTween(go, Color.white, Color.red, 1f, ColorTween.Type.PulseEndless);
+        ColorTween.EndTween(go);
+        ColorTween.QueueTween(go, Color.black, new Color(0, 0, 1), 1f);
+        Game.Wait(15);
+        Assert.Equal(0f, sprite.color.r);
+        Assert.Equal(0.5f, sprite.color.b, 1);
+
+        // A tween without a delay replaces one still waiting out its delay and moves at once.
+        ColorTween.StartTween(go, Color.white, Color.black, 1f, ColorTween.Type.Linear, 5f);
+        ColorTween.StartTween(go, Color.white, Color.black, 1f);
+        ScaleTween.StartTween(go, Vector2.one, Vector2.one * 5, 1f, ScaleTween.Type.Linear, 5f);
+        ScaleTween.StartTween(go, Vector2.one * 3, Vector2.one, 1f);
+        PositionTween.StartTween(go, Vector3.zero, Vector3.one, 1f, PositionTween.Type.Linear, 5f);
+        PositionTween.StartTween(go, Vector3.zero, Vector3.right * 10, 1f);
+        Game.Wait(15);
+        Assert.Equal(0.5f, sprite.color.r, 1);
+        Assert.Equal(2f, go.transform.localScale.x, 1);
+        Assert.Equal(5f, go.transform.localPosition.x, 0);
+    }
+
+    [Fact]
     public void DebugBuildStartsTheTestSetUpAndItsKeysWork()
     {
         Game.Start(true);
