@@ -191,6 +191,28 @@ public class CombatTests : CombatPlay
     }
 
     [Fact]
+    public void AParticleForEachTargetKeepsItsTargetWhenAnotherDies()
+    {
+        StartEncounterCombat();
+        Monster imp = Combat.Enemies[0], dummy = Combat.Enemies[1];
+        var volley = new GameObject("Volley").AddComponent<BaseAction>();
+        volley.Duration = 100f;
+        volley.Caster = Combat.PlayerMonsters[0];
+        volley.Target = new MonsterList(Combat.Enemies.ToList());
+        var move = volley.gameObject.AddComponent<ActionMovingParticle>();
+        move.ParticleEffect = new GameObject("Spark").AddComponent<ParticleSystem>().gameObject;
+        move.moveDuration = 1f;
+        Keys("wait 1");
+        imp.Hit(imp.MaxHealth, false, EElement.Neutral, 0f);
+        imp.CheckDeath();
+        // The dummy's particle flies on to the dummy.
+        Keys("wait 30");
+        var sparks = Object.FindObjectsOfType(typeof(ParticleAutoDestroyer)).Select(p => ((Component)p).transform.position.x).ToList();
+        Assert.Equal(2, sparks.Count);
+        Assert.Contains(dummy.transform.position.x, sparks);
+    }
+
+    [Fact]
     public void OverlappingSlowdownsGiveTheGameItsSpeedBack()
     {
         StartEncounterCombat();

@@ -59,6 +59,16 @@ public class InteractTests : Play
         Keys("confirm", "confirm", "confirm", "confirm", "interact");
         Assert.Contains("That key opens the door to the east.", Screen);
         Assert.Equal(1, Progress.GetInt("WardenTalks"));
+        // A clip that loops a section never stops, so a script node playing it finishes at once.
+        var actor = new GameObject("Actor");
+        var animator = actor.AddComponent<tk2dSpriteAnimator>();
+        animator.Library = actor.AddComponent<tk2dSpriteAnimation>();
+        animator.Library.clips = new[] { new tk2dSpriteAnimationClip { name = "dance", wrapMode = tk2dSpriteAnimationClip.WrapMode.LoopSection } };
+        var play = ScriptableObject.CreateInstance<PlayAnimationAction>();
+        play.Target = actor;
+        play.AnimName = "dance";
+        play.StartNode(null);
+        Assert.True(play.IsFinished());
     }
 
     [Fact]

@@ -188,6 +188,12 @@ public class MenuTests : Play
         Keys("left", "confirm", "wait 5", "confirm", "wait 5", "confirm", "wait 10");
         Assert.Equal(0, Inventory.GetItemQuantity(Content.StartingItems[0].GetComponent<BaseItem>()));
         Assert.Contains("> Level Badge", Screen);
+        // Sent to a row with animation while it marks none, the selection plays its intro and rests there.
+        SelectionView view = IngameMenuController.Instance.Inventory.MenuList.SelectionView;
+        view.SetEnabled(false);
+        view.SetTarget(IngameMenuController.Instance.Inventory.MenuList.CurrentSelected, true);
+        Keys("wait 5");
+        Assert.True(view.State.IsState(SelectionView.States.Idle));
     }
 
     [Fact]
