@@ -153,6 +153,8 @@ public class RandomMonsterEncounters : MonoBehaviour
 
     private void StartCombat(Vector3 playerPos, Vector3 enemyPos)
     {
+        // The fight faces the side the enemies stand on, as a placed encounter's does.
+        CombatController.Instance.Direction = (int)Mathf.Sign(enemyPos.x - playerPos.x);
         float accumulatedWeight = 0;
         // Weighted pick: with weights 1 and 3, the value falls in [0,1) for the first entry and
         // [1,4) for the second.

@@ -114,5 +114,13 @@ public class ExploreTests : StoryPlay
         float walked = At.x - x;
         Assert.InRange(EncounterProgress - before, walked / 2400f - 0.001f, walked / 2000f + 0.001f);
         Assert.True(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Exploring));
+        // Walking on starts a fight that faces the enemies, who stand ahead of the player and face back.
+        for (int i = 0; i < 20 && GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Exploring); i++)
+        {
+            Keys(i % 2 == 0 ? "right 90" : "left 90");
+        }
+        Monster enemy = CombatController.Instance.Enemies[0];
+        Assert.Equal((int)Mathf.Sign(enemy.transform.position.x - At.x), CombatController.Instance.Direction);
+        Assert.Equal(-CombatController.Instance.Direction, enemy.transform.localScale.x);
     }
 }
