@@ -236,6 +236,9 @@ public class SelectionView : MonoBehaviour
 	
 	protected void StateMoving()
 	{
+		// Switched off mid-move, the arrows wait for the next target.
+		if (target == null) return;
+
         for(int i = 0; i < SELECTION_ARROW_COUNT; ++i)
         {
             // Moving is entered only by an animated SetTarget call that had an earlier target.

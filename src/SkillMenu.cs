@@ -523,7 +523,8 @@ public class SkillMenu : MonoBehaviour
         continuousInputTime -= MenuList.TimeTreshholdContinuousInputSetback;
         continuousInputTimeHorizontaly -= MenuList.TimeTreshholdContinuousInputSetback;
 
-        if (oldSelected != null && oldSelected is SkillTreeIcon)
+        // An icon that a switch of monster left without a skill has no colour to update.
+        if (oldSelected != null && oldSelected is SkillTreeIcon && ((SkillTreeIcon)oldSelected).Skill != null)
         {
             ((SkillTreeIcon)oldSelected).UpdateColor();
         }

@@ -43,6 +43,18 @@ public class CombatTests : CombatPlay
         Assert.Same(Combat.PlayerMonsters[0], Combat.CurrentMonster);
         Assert.Contains("> Slash", Game.Screen());
         Assert.Contains("  Guard", Game.Screen());
+
+        // A target picked the frame after the move to it takes the slash.
+        Keys("confirm");
+        var input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetAxis("Horizontal", 1f);
+        Game.Wait(1);
+        input.SetAxis("Horizontal", 0f);
+        input.SetButton("JumpConfirm", true);
+        Game.Wait(1);
+        input.SetButton("JumpConfirm", false);
+        Keys("wait 90");
+        Assert.Contains(Combat.Enemies, m => m.CurrentHealth < m.MaxHealth);
     }
 
     [Fact]

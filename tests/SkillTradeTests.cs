@@ -42,6 +42,10 @@ public class SkillTradeTests : Play
         Assert.True(Turtle.CurrentStats.defense > defense);
         Assert.Contains("Skillpoints " + (points - 3), Screen);
         Assert.Contains(Turtle.CurrentStats.defense.ToString(), Game.Screen());
+        // On to the next monsters, the cursor lands on each one's own first skill.
+        Keys("rightmonster", "wait 5", "rightmonster", "wait 5");
+        Assert.Contains("Heal target for 100% magic value", Screen);
+        Assert.DoesNotContain("poison", Screen);
     }
 
     [Fact]
