@@ -593,7 +593,8 @@ public class SkillMenu : MonoBehaviour
         {
             BaseSkillIcon current = (BaseSkillIcon)CurrentSelected;
             int currentIndex = BaseSkills.IndexOf(current);
-            // Moving up from the base row enters tier 0, moving down enters tier 2.
+            // The base row sits above tier 0: moving down from it enters tier 0, moving up wraps
+            // round to tier 2, the lowest tier with skills, which moving down leaves for this row.
             return MapBaseSkillToTreeSkill(current, currentIndex, dir == 1 ? 0 : 2);
         }
     }

@@ -152,8 +152,9 @@ public class SkillTreeIcon : MonoBehaviour, ISelectionViewSelectable
 
       if (tier != 0)
       {
-         // Index below 2 links to the leftmost learned parent with a connector, otherwise the
-         // rightmost; Vector3.zero comes back when none exists.
+         // Index below 2 links to the rightmost learned parent with a connector, otherwise the
+         // leftmost, so the line reaches towards the middle, where each tier's first entry, the
+         // usual prerequisite, stands; Vector3.zero (the middle) comes back when none exists.
          Vector3 otherPos = UIController.Instance.IngameMenu.Skills.GetFullSkillTreeView(SkillTreeView).GetByTier(tier - 1).GetRelatedIconWithConnector(Index < 2);
          // Width spans the gap to the parent plus 2 units of overlap, e.g. parent at x=-20, this
          // at x=20 gives 42.
