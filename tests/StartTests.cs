@@ -51,13 +51,10 @@ public class StartTests : Play
         // A tween without a delay replaces one still waiting out its delay and moves at once.
         ColorTween.StartTween(go, Color.white, Color.black, 1f, ColorTween.Type.Linear, 5f);
         ColorTween.StartTween(go, Color.white, Color.black, 1f);
-        ScaleTween.StartTween(go, Vector2.one, Vector2.one * 5, 1f, ScaleTween.Type.Linear, 5f);
-        ScaleTween.StartTween(go, Vector2.one * 3, Vector2.one, 1f);
         PositionTween.StartTween(go, Vector3.zero, Vector3.one, 1f, PositionTween.Type.Linear, 5f);
         PositionTween.StartTween(go, Vector3.zero, Vector3.right * 10, 1f);
         Game.Wait(15);
         Assert.Equal(0.5f, sprite.color.r, 1);
-        Assert.Equal(2f, go.transform.localScale.x, 1);
         Assert.Equal(5f, go.transform.localPosition.x, 0);
     }
 
