@@ -93,7 +93,7 @@ public class ActionParticle : ActionModifier
 
     protected virtual void PlayParticleEffect()
     {
-        GameObject particleGO = (GameObject)Instantiate(ParticleEffect);
+        GameObject particleGO = Instantiate(ParticleEffect);
         particleGO.transform.Rotate(Rotation);
 
         if (IsFlippedHorizontally())

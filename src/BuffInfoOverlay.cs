@@ -321,7 +321,7 @@ public class BuffInfoOverlay : MonoBehaviour
 	{
 		if (index >= buffs.Count)
 		{
-            GameObject buffView = (GameObject)GameObject.Instantiate(BuffViewPrefab);
+            GameObject buffView = GameObject.Instantiate(BuffViewPrefab);
 			BuffInfo buffInfo = buffView.GetComponent<BuffInfo>();
 			buffInfo.transform.SetParent(transform);
 			buffs.Add(buffInfo);			

@@ -504,8 +504,8 @@ public class BuffManager : MonoBehaviour
 
 		// Offsets are mirrored by Direction, so the effect moves from above and in front of the
 		// target toward it over 0.3s.
-		Vector3 from = target.transform.position + new Vector3((float)30 * target.Direction, 30, -4);
-		Vector3 to = target.transform.position + new Vector3((float)-10 * target.Direction, -10, -4);
+		Vector3 from = target.transform.position + new Vector3(30 * target.Direction, 30, -4);
+		Vector3 to = target.transform.position + new Vector3(-10 * target.Direction, -10, -4);
 		anim.transform.position = from;
 		PositionTween.StartTween(anim, from, to, 0.3f, PositionTween.Type.Decelerated, 0f);
 		anim.AddComponent<AnimationAutoDestroyer>();
@@ -599,7 +599,7 @@ public class BuffManager : MonoBehaviour
 			// Lerp clamps it above that. For example, attack 40 at level 25 gives 40 * 2 = 80, and
 			// 240 in a champion encounter.
 			hitAmount = Mathf.RoundToInt(hitAmount *
-			                    Mathf.Lerp(1f, 3f, (float)monster.Level / 50f));
+			                    Mathf.Lerp(1f, 3f, monster.Level / 50f));
 
 			if (CombatController.Instance.CurrentEncounter.IsChampion)
 			{
