@@ -109,8 +109,7 @@ public class ActionAnimElement : ActionModifier
             Vector3 extends = spriteBounds.extents;
             Vector2 o = GameDefines.OrientationToVector(Orientation);
             o.x *= monster.Direction;
-            Vector3 pos = monster.transform.position + new Vector3(extends.x * o.x, extends.y * o.y, 0);
-            return pos;
+            return monster.transform.position + new Vector3(extends.x * o.x, extends.y * o.y, 0);
         }
         Vector3 p = Vector3.zero;
         var list = (MonsterList) action.Target;

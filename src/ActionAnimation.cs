@@ -143,8 +143,7 @@ public class ActionAnimation : ActionModifier
     protected virtual Vector3 GetTargetPosition (GameObject go) {
         Vector3 pos = Vector3.zero;
         if (action.Target is Monster) {
-            var monster = ((Monster) action.Target);
-            return GetTargetPosition(monster);
+            return GetTargetPosition((Monster) action.Target);
         }
         if (TriggerOnEverySingleTarget) {
             // The object's index in GOs selects the monster, so GOs order must match the list
@@ -177,7 +176,6 @@ public class ActionAnimation : ActionModifier
         Vector3 extends = spriteBounds.extents;
         Vector2 o = GameDefines.OrientationToVector(Orientation);
         o.x *= monster.Direction;
-        Vector3 pos = monster.transform.position + new Vector3(extends.x * o.x, extends.y * o.y, 0);
-        return pos;
+        return monster.transform.position + new Vector3(extends.x * o.x, extends.y * o.y, 0);
     }
 }

@@ -224,8 +224,7 @@ public class ActionDamage : ActionModifier
                 return damageQueue[i];
             }
         }
-        DamageQueueItem last = new DamageQueueItem();
-        return last;
+        return new DamageQueueItem();
     }
 
     public struct DamageQueueItem {

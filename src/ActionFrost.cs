@@ -28,9 +28,7 @@ public class ActionFrost : ActionAnimation
         Monster target = (Monster)action.Target;
         // Each layer sits slightly closer to the camera than the previous so they draw in a fixed
         // order.
-        var pos = GetTargetPosition(target) + new Vector3(0f, 0f, -0.01f) * index;
-
-        return pos;
+        return GetTargetPosition(target) + new Vector3(0f, 0f, -0.01f) * index;
     }
 
     protected void Collapse()

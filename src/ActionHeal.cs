@@ -72,9 +72,7 @@ public class ActionHeal : ActionModifier
     {
         initiator.CalculateCurrentStats();
         // Example: HealAmount 10, ScaleMagic 0.5 and magic 40 give 30 per heal.
-        float healValue = HealAmount + ScaleMagic * initiator.CurrentStats.magic;
-
-        return healValue;
+        return HealAmount + ScaleMagic * initiator.CurrentStats.magic;
     }
 
     // Update is called once per frame

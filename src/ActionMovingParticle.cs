@@ -94,7 +94,6 @@ public class ActionMovingParticle : ActionParticle
         // Mirrors the horizontal anchor to the side the caster faces.
         rotation.x *= action.Caster.Direction;
 
-        Vector3 pos = action.Caster.transform.position + new Vector3(extents.x * rotation.x, extents.y * rotation.y, 0f);
-        return pos;
+        return action.Caster.transform.position + new Vector3(extents.x * rotation.x, extents.y * rotation.y, 0f);
     }
 }

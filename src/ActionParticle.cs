@@ -124,8 +124,7 @@ public class ActionParticle : ActionModifier
     {
         if (action.Target is Monster)
         {
-            Monster monster = (Monster)action.Target;
-            return GetTargetPosition(monster);
+            return GetTargetPosition((Monster)action.Target);
         }
         else // is MonsterList
         {
@@ -181,7 +180,6 @@ public class ActionParticle : ActionModifier
         // Mirrors the anchor to the side the monster faces.
         rotation.x *= monster.Direction;
 
-        Vector3 pos = monster.transform.position + new Vector3(extents.x * rotation.x, extents.y * rotation.y, 0f);
-        return pos;
+        return monster.transform.position + new Vector3(extents.x * rotation.x, extents.y * rotation.y, 0f);
     }
 }
