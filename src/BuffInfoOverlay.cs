@@ -10,7 +10,7 @@ public class BuffInfoOverlay : MonoBehaviour
 {
 	public GameObject BuffViewPrefab;
 	public Vector2 BuffViewSize = new Vector2(224, 42);
-	protected List<BuffInfo> buffs = new List<BuffInfo>();
+	protected List<BuffInfo> buffInfos = new List<BuffInfo>();
 	protected List<BuffManager.BuffType> presentBuffs = new List<BuffManager.BuffType>();
 	protected List<SpecialBuff> presentSpecialBuffs = new List<SpecialBuff>();
 	protected List<BuffManager.DebuffType> presentDebuffs = new List<BuffManager.DebuffType>();
@@ -278,7 +278,7 @@ public class BuffInfoOverlay : MonoBehaviour
 	
 	private void Close()
 	{
-		foreach (BuffInfo buffInfo in buffs)
+		foreach (BuffInfo buffInfo in buffInfos)
 		{
 			if (buffInfo.IsOpen)
 			{
@@ -307,26 +307,26 @@ public class BuffInfoOverlay : MonoBehaviour
 			
 			int rowIndex = index/2;
 			// e.g. with 5 entries: 3 rows, and row offsets of -1, 0 and 1 times the row pitch.
-			int maxRowIndex = (int)Mathf.Ceil(totalCount/2f);
+			int rowCount = (int)Mathf.Ceil(totalCount/2f);
 			int colIndex = index%2;
-			GetBuffInfo(index).transform.localPosition = new Vector3(-BuffViewSize.x/2f + BuffViewSize.x * colIndex, Mathf.Ceil((rowIndex - ((maxRowIndex - 1)/2f)) * size), -0.1f);
+			GetBuffInfo(index).transform.localPosition = new Vector3(-BuffViewSize.x/2f + BuffViewSize.x * colIndex, Mathf.Ceil((rowIndex - ((rowCount - 1)/2f)) * size), -0.1f);
 		}
 	}
 	
 	/// <summary>
 	/// Creates views lazily; because indices are requested in order, index never exceeds
-	/// buffs.Count.
+	/// buffInfos.Count.
 	/// </summary>
 	private BuffInfo GetBuffInfo(int index)
 	{
-		if (index >= buffs.Count)
+		if (index >= buffInfos.Count)
 		{
             GameObject buffView = GameObject.Instantiate(BuffViewPrefab);
 			BuffInfo buffInfo = buffView.GetComponent<BuffInfo>();
 			buffInfo.transform.SetParent(transform);
-			buffs.Add(buffInfo);			
+			buffInfos.Add(buffInfo);			
 		}
-		return buffs[index];
+		return buffInfos[index];
 	}
 	
 	private void Update()
