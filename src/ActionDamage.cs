@@ -191,15 +191,15 @@ public class ActionDamage : ActionModifier
                 normalDamage *= Action.Caster.CurrentStats.critDamage;
             }
         }
-        int n = Mathf.RoundToInt(normalDamage);
+        int damage = Mathf.RoundToInt(normalDamage);
 
         // Actual Damage
         if (precalculation) {
-            return n;
+            return damage;
         }
-        target.Hit(n, crit, Element, FlashDuration);
+        target.Hit(damage, crit, Element, FlashDuration);
 
-        return n;
+        return damage;
     }
 
     protected float CalculateDamage(float baseDamage, Monster target) {
