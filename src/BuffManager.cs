@@ -69,33 +69,33 @@ public class BuffManager : MonoBehaviour
 
 	public void AddSpecialBuff(ESpecialBuff buff)
 	{
-		SpecialBuff SpecialBuff = GetSpecialBuff(buff);
-		if (SpecialBuff == null)
+		SpecialBuff specialBuff = GetSpecialBuff(buff);
+		if (specialBuff == null)
 		{
 			switch (buff)
 			{
 				case ESpecialBuff.Infinity:
-					SpecialBuff = new InfinityBuff();
+					specialBuff = new InfinityBuff();
 					break;
 			}
 
-			SpecialBuff.Stacks = 1;
-			SpecialBuffs.Add(SpecialBuff);
+			specialBuff.Stacks = 1;
+			SpecialBuffs.Add(specialBuff);
 		}
 		else
 		{
-			SpecialBuff.Stacks++;
+			specialBuff.Stacks++;
 		}
 		OnSpecialBuffsChanged();
 	}
 
 	public SpecialBuff GetSpecialBuff(ESpecialBuff buff)
 	{
-		foreach (var SpecialBuff in SpecialBuffs)
+		foreach (var specialBuff in SpecialBuffs)
 		{
-			if (SpecialBuff.BuffType == buff)
+			if (specialBuff.BuffType == buff)
 			{
-				return SpecialBuff;
+				return specialBuff;
 			}
 		}
 
@@ -439,9 +439,9 @@ public class BuffManager : MonoBehaviour
 		
 		// Special buffs run after the write-back, so they see the stats with the Glory, Chill and
 		// ArmorBreak changes already applied.
-		foreach (var SpecialBuff in SpecialBuffs)
+		foreach (var specialBuff in SpecialBuffs)
 		{
-			SpecialBuff.CalculateCurrentStats(monster);
+			specialBuff.CalculateCurrentStats(monster);
 		}
 	}
 
