@@ -107,10 +107,10 @@ public class BaseAction : BaseSkill
         return Mana;
     }
 
-    public virtual void StartAction(Monster Caster, ITargetable target)
+    public virtual void StartAction(Monster caster, ITargetable target)
     {
         this.Target = target;
-        this.Caster = Caster;
+        this.Caster = caster;
     }
 
     // Update is called once per frame
