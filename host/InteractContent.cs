@@ -1,4 +1,4 @@
-// Job J5 content in the stronghold: the warden NPC and his script, a chest, a locked door with a pressure plate behind it,
+// Interaction content in the stronghold: the warden NPC and his script, a chest, a locked door with a pressure plate behind it,
 // and an area script that counts the loads of the area.
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs J14-J16 content: a second skill tree in five tiers for the Stone Turtle, a trader and a smith in the stronghold
+// Skill tree, trade and upgrade content: a second skill tree in five tiers for the Stone Turtle, a trader and a smith in the stronghold
 // (x 1200..1400) with their scripts, stock, materials and upgradable equipment.
 using System.Collections.Generic;
 using UnityEngine;

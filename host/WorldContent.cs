@@ -1,4 +1,4 @@
-// World content (J17, J18, J20): champions, the infinity arena's monsters, and the stronghold's teleporter,
+// World content: champions, the infinity arena's monsters, and the stronghold's teleporter,
 // champion keeper, arena, army and bard NPCs and the three champions at x 400..652; a teleporter in each of the other areas.
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job J5: the warden's script (dialogue, choice, flags, variables, granted key), the chest, the locked door and the
+// The warden's script (dialogue, choice, flags, variables, granted key), the chest, the locked door and the
 // plate behind it, all in the stronghold of the debug start (player at x=240; the warden at 1000, the chest at 1080,
 // the door at 1520, the plate at 1580).
 using System.Linq;

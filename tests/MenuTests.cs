@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The in-game menu (J11), inventory and items (J12), equipment (J13) from the debug start.
+// The in-game menu, inventory and items, and equipment from the debug start.
 public class MenuTests : Play
 {
     static MonsterManager Party => PlayerController.Instance.Monsters;

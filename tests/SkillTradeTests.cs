@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs J14 (skill tree), J15 (trade) and J16 (upgrade) from the debug start.
+// The skill tree, trade and upgrade from the debug start.
 public class SkillTradeTests : Play
 {
     static Monster Turtle => PlayerController.Instance.Monsters.Active[0];

@@ -1,4 +1,4 @@
-// J17 map and teleport, J18 champions, arena and army, J20 audio: from the debug start in the stronghold, where
+// Map and teleport, champions, arena and army, audio: from the debug start in the stronghold, where
 // "right 40" reaches the teleporter and each further "right 10" the next NPC (champions, arena, army, bard, a champion).
 using System.IO;
 using System.Linq;
