@@ -70,7 +70,7 @@ public static partial class Content
         BuildWorldContent();
     }
 
-    // Each job's content, in a file of its own.
+    // Each part of the game's content, in a file of its own.
     static partial void BuildStoryAreas();
     static partial void BuildInteractContent();
     static partial void BuildCombatContent();

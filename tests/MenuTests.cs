@@ -100,7 +100,7 @@ public class MenuTests : Play
         Assert.DoesNotContain("9", Game.Screen());
     }
 
-    // The inventory holds only this job's items: egg, berry, crate, tonic, badge | potion.
+    // The inventory holds only the menu's items: egg, berry, crate, tonic, badge | potion.
     static void OnlyMenuItems()
     {
         Inventory.Clear();
