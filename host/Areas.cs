@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    const float CellWidth = 480f;
+    public const float CellWidth = 480f;
     const float CellHeight = 320f;
 
     static void BuildArea(Area area)

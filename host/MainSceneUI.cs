@@ -166,9 +166,9 @@ public static partial class Scenes
         combat.Menu = menu.AddComponent<CombatMenu>();
         Make.Set(combat.Menu, "header", Make.Tiled(combat.Menu, "Header", 154, 20, 0, 30));
         Make.Set(combat.Menu, "border", Make.Sliced(combat.Menu, "Border", 160, 80));
-        var portraits = new MonsterPortrait[3];
-        var manaBars = new ManaBar[3];
-        for (int i = 0; i < 3; i++)
+        var portraits = new MonsterPortrait[CombatMenu.MENU_COLUMNS];
+        var manaBars = new ManaBar[CombatMenu.MENU_COLUMNS];
+        for (int i = 0; i < CombatMenu.MENU_COLUMNS; i++)
         {
             portraits[i] = Content.Portrait(Make.Go("Portrait" + (i + 1), combat.Menu, -60 + i * 60, 34));
             manaBars[i] = Make.Fill(Make.Go("ManaBar" + (i + 1), combat.Menu, -60 + i * 60, 26).AddComponent<ManaBar>());

@@ -129,7 +129,7 @@ public static partial class Content
         if (area != null)
         {
             area.Data.HasTeleporter = true;
-            area.Data.TeleporterPos = new Vector2((int)(x / 480f), 0);
+            area.Data.TeleporterPos = new Vector2((int)(x / Scenes.CellWidth), 0);
             area.Build += () => WorldTeleporter(x);
         }
     }
