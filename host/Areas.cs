@@ -11,7 +11,7 @@ public static partial class Scenes
         float width = area.Data.Size.x * CellWidth;
         float height = area.Data.Size.y * CellHeight;
 
-        var settings = Make.Go("MapSettings", (Transform)null, area.Spawn.x, area.Spawn.y).AddComponent<MapSettings>();
+        var settings = Make.Go("MapSettings", null, area.Spawn.x, area.Spawn.y).AddComponent<MapSettings>();
         settings.gameObject.tag = "MapSettings";
         settings.MapData = area.Data;
         settings.WorldData = GameController.Instance != null ? GameController.Instance.WorldData : null;
@@ -30,7 +30,7 @@ public static partial class Scenes
 
     static BoxCollider2D Wall(string name, float x, float y, float width, float height)
     {
-        var go = Make.Go(name, (Transform)null, x, y);
+        var go = Make.Go(name, null, x, y);
         go.layer = LayerGround;
         var box = go.AddComponent<BoxCollider2D>();
         box.size = new Vector2(width, height);

@@ -94,7 +94,7 @@ public static partial class Content
 
         Areas.Find(a => a.Data.SceneName == "KeeperStronghold_ChampionChallenge").Build += () =>
         {
-            var go = Make.Go("ImpEncounter", (Transform)null, 116, 28, false);
+            var go = Make.Go("ImpEncounter", null, 116, 28, false);
             go.layer = Scenes.LayerInteract;
             go.AddComponent<BoxCollider2D>().size = new Vector2(24, 24);
             var encounter = go.AddComponent<MonsterEncounter>();

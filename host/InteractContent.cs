@@ -135,7 +135,7 @@ public static partial class Content
         Make.Set(plate.AddComponent<ScriptOwner>(), "nodes", new List<ScriptNode>(plateScript));
         plate.SetActive(true);
 
-        var areaScriptGo = Make.Go("AreaScript", (Transform)null, 1590, 40, false);
+        var areaScriptGo = Make.Go("AreaScript", null, 1590, 40, false);
         Make.Set(areaScriptGo.AddComponent<ScriptOwner>(), "nodes", new List<ScriptNode>(areaScript));
         areaScriptGo.SetActive(true);
     }
@@ -143,7 +143,7 @@ public static partial class Content
     // An object standing on the floor with a box on the interaction layer; inactive ones get their script before they wake.
     static GameObject OnFloor(string name, float x, float width, float height, bool active = true)
     {
-        var go = Make.Go(name, (Transform)null, x, 16 + height / 2, active);
+        var go = Make.Go(name, null, x, 16 + height / 2, active);
         go.layer = Scenes.LayerInteract;
         go.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
         return go;

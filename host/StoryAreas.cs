@@ -23,7 +23,7 @@ public static partial class Content
         GameObject splash = Prefab("Splash");
         AddArea("MountainPath_Intro", mountain, new Vector2(0, 1), new Vector2(1, 1), new Vector3(60, 40, 0)).Build = () =>
         {
-            var intro = Make.Go("KeepersIntro", (Transform)null, 100, 28).AddComponent<KeepersIntro>();
+            var intro = Make.Go("KeepersIntro", null, 100, 28).AddComponent<KeepersIntro>();
             intro.gameObject.tag = "IntroScript";
             intro.Keepers = new List<GameObject> { Figure(intro, "Keeper1", -40), Figure(intro, "Keeper2", 40) };
             intro.Familiars = new List<GameObject> { Figure(intro, "Familiar1", -60), Figure(intro, "Familiar2", 60) };
@@ -32,7 +32,7 @@ public static partial class Content
             intro.FamiliarBig = Figure(intro, "FamiliarBig", 20);
 
             // A pool 96 wide whose surface lies 24 above the floor.
-            var water = Make.Go("Water", (Transform)null, 300, 40).AddComponent<Water>();
+            var water = Make.Go("Water", null, 300, 40).AddComponent<Water>();
             water.transform.localScale = new Vector3(3, 1, 1);
             water.ParticleOnEnter = splash;
             water.ParticleOnLeave = splash;
@@ -64,7 +64,7 @@ public static partial class Content
     // walking left meets it before the area's wall stops the player, and one arriving through it (16 inside) stands clear.
     static void Edge(string name, float x)
     {
-        var go = Make.Go(name, (Transform)null, x, 160);
+        var go = Make.Go(name, null, x, 160);
         go.layer = Scenes.LayerInteract;
         go.AddComponent<BoxCollider2D>().size = new Vector2(24, 320);
         go.AddComponent<Transition>();

@@ -93,7 +93,7 @@ public static partial class Content
     // An inactive NPC on the floor whose script is: Interact -> action; activate it after adding more components.
     static GameObject TradeNpc(string name, float x, string npcName, ScriptAction action)
     {
-        var go = Make.Go(name, (Transform)null, x, 32, false);
+        var go = Make.Go(name, null, x, 32, false);
         go.layer = Scenes.LayerInteract;
         go.AddComponent<BoxCollider2D>().size = new Vector2(24, 32);
         go.AddComponent<NPC>().Name = npcName;

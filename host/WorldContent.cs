@@ -148,7 +148,7 @@ public static partial class Content
     /// </summary>
     static GameObject WorldNpc(string name, float x)
     {
-        var go = Make.Go(name, (Transform)null, x, 32, false);
+        var go = Make.Go(name, null, x, 32, false);
         go.layer = Scenes.LayerInteract;
         go.AddComponent<BoxCollider2D>().size = new Vector2(24, 32);
         go.AddComponent<tk2dSprite>();
@@ -159,7 +159,7 @@ public static partial class Content
     // The fight's spot: the player stands at the NPC, the enemies 120 units right of it.
     static MonsterEncounter WorldEncounter(Component npc, EEncounterType type)
     {
-        var encounter = Make.Go(npc.name + "Encounter", (Transform)null, npc.transform.position.x + 60, 32, false).AddComponent<MonsterEncounter>();
+        var encounter = Make.Go(npc.name + "Encounter", null, npc.transform.position.x + 60, 32, false).AddComponent<MonsterEncounter>();
         encounter.AutoStart = false;
         encounter.EncounterType = type;
         encounter.ContrahentsDistance = 120;
