@@ -29,7 +29,7 @@ public static class Program
                 host.Wait(count);
             }
             // The buff info shows only while its key is held: its screen is printed then too.
-            else if (!host.Press(words[0], count, words[0] == "buffinfo" ? () => Print(host.Screen()) : (Action)null))
+            else if (!host.Press(words[0], count, words[0] == "buffinfo" ? () => Print(host.Screen()) : null))
             {
                 Console.Error.WriteLine("unknown key: " + words[0]);
                 continue;
