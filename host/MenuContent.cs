@@ -1,4 +1,4 @@
-// The items of the in-game menu's parts (inventory, items, equipment): in the start inventory and the debug cheat items.
+// The items of the in-game menu (inventory, items, equipment): in the start inventory and the debug cheat items.
 using System.Collections.Generic;
 using UnityEngine;
 
