@@ -114,12 +114,12 @@ public class MenuList : MonoBehaviour
 	{
 		get
 		{
-			Vector2 zero = Vector2.zero;
+			Vector2 size = Vector2.zero;
 			// Only the current column is drawn expanded, so width is one expanded item plus
 			// shrinked ones: 3 columns of 40 shrinked and 200 expanded give 280.
-			zero.x = (float)(this.ActiveListCount - 1) * this.MenuListItemPrefab.ShrinkedItemSize.x + this.MenuListItemPrefab.ExpandedItemSize.x;
-			zero.y = Mathf.Min(this.MaxItemsPerList, this.DisplayableItemCount) * this.MenuListItemPrefab.ShrinkedItemSize.y;
-			return zero;
+			size.x = (this.ActiveListCount - 1) * this.MenuListItemPrefab.ShrinkedItemSize.x + this.MenuListItemPrefab.ExpandedItemSize.x;
+			size.y = Mathf.Min(this.MaxItemsPerList, this.DisplayableItemCount) * this.MenuListItemPrefab.ShrinkedItemSize.y;
+			return size;
 		}
 	}
 
@@ -127,10 +127,10 @@ public class MenuList : MonoBehaviour
 	{
 		get
 		{
-			Vector2 zero = Vector2.zero;
-			zero.x = (float)(this.ActiveListCount - 1) * this.MenuListItemPrefab.ShrinkedItemSize.x + this.MenuListItemPrefab.ExpandedItemSize.x;
-			zero.y = (float)this.MaxItemsPerList * this.MenuListItemPrefab.ShrinkedItemSize.y;
-			return zero;
+			Vector2 size = Vector2.zero;
+			size.x = (this.ActiveListCount - 1) * this.MenuListItemPrefab.ShrinkedItemSize.x + this.MenuListItemPrefab.ExpandedItemSize.x;
+			size.y = this.MaxItemsPerList * this.MenuListItemPrefab.ShrinkedItemSize.y;
+			return size;
 		}
 	}
 
@@ -264,7 +264,7 @@ public class MenuList : MonoBehaviour
 		}
 		while (listIndex >= this.Lists.Count)
 		{
-			List<MenuListItem> item2 = this.CreateList();
+			this.CreateList();
 		}
 		this.Lists[listIndex].Add(item);
 		this.DisplayableItemCount++;
@@ -306,25 +306,25 @@ public class MenuList : MonoBehaviour
 
 	protected int GetCurrentListIndex()
 	{
-		int num = this.DisplayableItemCount / this.MaxItemsPerList;
+		int listIndex = this.DisplayableItemCount / this.MaxItemsPerList;
 		// Creates and fills at most one page per call, enough because the count grows by one per
 		// item.
-		if (num >= this.Lists.Count)
+		if (listIndex >= this.Lists.Count)
 		{
 			List<MenuListItem> list = this.CreateList();
 			this.FillList(list);
 		}
-		return num;
+		return listIndex;
 	}
 
 	public int GetMenuListIndex(int index)
 	{
 		if (this.FillFromMiddle)
 		{
-			int num = (index % 2 != 0) ? 1 : -1;
+			int side = (index % 2 != 0) ? 1 : -1;
 			// With 5 per list, positions 0,1,2,3,4 map to rows 2,3,1,4,0. Gives an out-of-range
 			// row when MaxItemsPerList is even.
-			return this.MaxItemsPerList / 2 + num * (index + 1) / 2;
+			return this.MaxItemsPerList / 2 + side * (index + 1) / 2;
 		}
 		return index;
 	}
@@ -397,13 +397,13 @@ public class MenuList : MonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
+		int verticalDir = 0;
 		if (InputController.Instance.GetVerticalAxis() != 0)
 		{
 			// Negated so that pushing up moves to a lower index, which is drawn higher.
-			num = -InputController.Instance.GetVerticalAxis();
+			verticalDir = -InputController.Instance.GetVerticalAxis();
 		}
-		if (num == this.previousVerticalDir && num != 0)
+		if (verticalDir == this.previousVerticalDir && verticalDir != 0)
 		{
 			this.continuousInputTime += Time.deltaTime;
 		}
@@ -413,26 +413,26 @@ public class MenuList : MonoBehaviour
 		}
 		// A step fires on a fresh press, then repeats each frame after the hold passes 0.3s;
 		// SelectByIndex subtracts 0.05s per step so repeats come roughly every 0.05s.
-		bool flag = num != this.previousVerticalDir && num != 0;
-		bool flag2 = this.continuousInputTime > MenuList.TimeTreshholdContinuousInput;
+		bool verticalPressed = verticalDir != this.previousVerticalDir && verticalDir != 0;
+		bool verticalHeld = this.continuousInputTime > MenuList.TimeTreshholdContinuousInput;
 		// A single-item column has nowhere to move; GetNextViableIndex would only return the same
 		// item.
-		if (this.CurrentList.Count > 1 && (flag || flag2))
+		if (this.CurrentList.Count > 1 && (verticalPressed || verticalHeld))
 		{
 			this.lastSelectedItem = this.CurrentSelected;
-			this.SelectByIndex(this.GetNextViableIndex(this.CurrentIndex, num), true);
+			this.SelectByIndex(this.GetNextViableIndex(this.CurrentIndex, verticalDir), true);
 			if (this.lastSelectedItem != this.CurrentSelected)
 			{
 				GameController.Instance.SFX.PlaySFX(GameController.Instance.SFX.SFXMenuNavigate, 1f, 1f);
 			}
 		}
-		this.previousVerticalDir = num;
-		int num2 = 0;
+		this.previousVerticalDir = verticalDir;
+		int horizontalDir = 0;
 		if (InputController.Instance.GetHorizontalAxis() != 0)
 		{
-			num2 = InputController.Instance.GetHorizontalAxis();
+			horizontalDir = InputController.Instance.GetHorizontalAxis();
 		}
-		if (num2 == this.previousHorizontalDir && num2 != 0)
+		if (horizontalDir == this.previousHorizontalDir && horizontalDir != 0)
 		{
 			this.continuousHorizontalTime += Time.deltaTime;
 		}
@@ -440,13 +440,13 @@ public class MenuList : MonoBehaviour
 		{
 			this.continuousHorizontalTime = 0f;
 		}
-		bool flag3 = num2 != this.previousHorizontalDir && num2 != 0;
-		bool flag4 = this.continuousHorizontalTime > MenuList.TimeTreshholdContinuousInput;
-		if (this.Lists.Count > 1 && (flag3 || flag4))
+		bool horizontalPressed = horizontalDir != this.previousHorizontalDir && horizontalDir != 0;
+		bool horizontalHeld = this.continuousHorizontalTime > MenuList.TimeTreshholdContinuousInput;
+		if (this.Lists.Count > 1 && (horizontalPressed || horizontalHeld))
 		{
-			this.ChangeSelectionHorizontaly(num2);
+			this.ChangeSelectionHorizontaly(horizontalDir);
 		}
-		this.previousHorizontalDir = num2;
+		this.previousHorizontalDir = horizontalDir;
 	}
 
 	protected virtual void ItemSelected(MenuListItem item)
@@ -509,47 +509,47 @@ public class MenuList : MonoBehaviour
 		{
 			return;
 		}
-		int num = (this.DisplayableItemCount - 1) / this.MaxItemsPerList + 1;
+		int activeListCount = (this.DisplayableItemCount - 1) / this.MaxItemsPerList + 1;
 		for (int i = 0; i < this.Lists.Count; i++)
 		{
 			for (int j = 0; j < this.Lists[i].Count; j++)
 			{
 				MenuListItem menuListItem = this.Lists[i][j];
-				bool flag = i == this.CurrentListIndex;
-				menuListItem.SetExpanded(flag, animate);
+				bool isCurrentList = i == this.CurrentListIndex;
+				menuListItem.SetExpanded(isCurrentList, animate);
 				Vector3 localPosition = menuListItem.transform.localPosition;
-				Vector3 vector;
-				if (flag)
+				Vector3 targetPosition;
+				if (isCurrentList)
 				{
-					// The current column sits at its slot among num equal-width slots centred on
+					// The current column sits at its slot among activeListCount equal-width slots centred on
 					// zero; columns before it pack to the left edge and those after to the right
 					// edge of the total width, leaving room for its wider expanded size.
-					vector.x = ((float)this.CurrentListIndex - (float)(num - 1) / 2f) * menuListItem.ShrinkedItemSize.x;
+					targetPosition.x = (this.CurrentListIndex - (activeListCount - 1) / 2f) * menuListItem.ShrinkedItemSize.x;
 				}
 				else
 				{
-					float num2 = menuListItem.ExpandedItemSize.x + (float)(num - 1) * menuListItem.ShrinkedItemSize.x;
+					float totalWidth = menuListItem.ExpandedItemSize.x + (activeListCount - 1) * menuListItem.ShrinkedItemSize.x;
 					if (i < this.CurrentListIndex)
 					{
-						vector.x = -num2 / 2f + ((float)i + 0.5f) * menuListItem.ShrinkedItemSize.x;
+						targetPosition.x = -totalWidth / 2f + (i + 0.5f) * menuListItem.ShrinkedItemSize.x;
 					}
 					else
 					{
-						float num3 = (float)(num - i - 1);
-						vector.x = num2 / 2f - (num3 + 0.5f) * menuListItem.ShrinkedItemSize.x;
+						float listsAfter = activeListCount - i - 1;
+						targetPosition.x = totalWidth / 2f - (listsAfter + 0.5f) * menuListItem.ShrinkedItemSize.x;
 					}
 				}
 				// Rows are centred on MaxItemsPerList slots even when a page is only part full, so
 				// row 0 is always on top.
-				vector.y = ((float)(this.MaxItemsPerList - 1) / 2f - (float)j) * menuListItem.ExpandedItemSize.y;
-				vector.z = -0.1f;
+				targetPosition.y = ((this.MaxItemsPerList - 1) / 2f - j) * menuListItem.ExpandedItemSize.y;
+				targetPosition.z = -0.1f;
 				if (animate)
 				{
-					PositionTween.StartTween(menuListItem.gameObject, localPosition, vector, 0.08f, PositionTween.Type.Linear, 0f);
+					PositionTween.StartTween(menuListItem.gameObject, localPosition, targetPosition, 0.08f, PositionTween.Type.Linear, 0f);
 				}
 				else
 				{
-					menuListItem.transform.localPosition = vector;
+					menuListItem.transform.localPosition = targetPosition;
 				}
 			}
 		}
@@ -567,11 +567,11 @@ public class MenuList : MonoBehaviour
 		for (int i = 0; i < this.MaxItemsPerList; i++)
 		{
 			// Items parent to RootElement, not this object, so a separate RootElement holds them.
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.MenuItemPrefab);
-			gameObject.transform.SetParent(this.RootElement.transform, false);
-			MenuListItem component = gameObject.GetComponent<MenuListItem>();
-			list.Add(component);
-			component.SetDisplayable(null);
+			GameObject itemObject = UnityEngine.Object.Instantiate<GameObject>(this.MenuItemPrefab);
+			itemObject.transform.SetParent(this.RootElement.transform, false);
+			MenuListItem menuListItem = itemObject.GetComponent<MenuListItem>();
+			list.Add(menuListItem);
+			menuListItem.SetDisplayable(null);
 		}
 	}
 
@@ -641,30 +641,30 @@ public class MenuList : MonoBehaviour
 	/// </summary>
 	public int GetNextViableList(int listIndex, int dir)
 	{
-		int num = listIndex + dir;
-		if (num < 0)
+		int nextListIndex = listIndex + dir;
+		if (nextListIndex < 0)
 		{
-			num = this.Lists.Count - 1;
+			nextListIndex = this.Lists.Count - 1;
 		}
-		else if (num >= this.Lists.Count)
+		else if (nextListIndex >= this.Lists.Count)
 		{
-			num = 0;
+			nextListIndex = 0;
 		}
-		bool flag = false;
-		foreach (MenuListItem menuListItem in this.Lists[num])
+		bool hasSelectable = false;
+		foreach (MenuListItem menuListItem in this.Lists[nextListIndex])
 		{
 			if (menuListItem.IsSelectable)
 			{
-				flag = true;
+				hasSelectable = true;
 				break;
 			}
 		}
-		bool flag2 = flag && num != this.CurrentListIndex && this.Lists[num].Count > this.CurrentIndex && this.CurrentSelected == this.Lists[num][this.CurrentIndex];
-		if (flag && !flag2)
+		bool holdsCurrentSelection = hasSelectable && nextListIndex != this.CurrentListIndex && this.Lists[nextListIndex].Count > this.CurrentIndex && this.CurrentSelected == this.Lists[nextListIndex][this.CurrentIndex];
+		if (hasSelectable && !holdsCurrentSelection)
 		{
-			return num;
+			return nextListIndex;
 		}
-		return this.GetNextViableList(num, dir);
+		return this.GetNextViableList(nextListIndex, dir);
 	}
 
 	/// <summary>
@@ -673,20 +673,20 @@ public class MenuList : MonoBehaviour
 	/// </summary>
 	public int GetNextViableIndex(int originIndex, int direction)
 	{
-		int num = originIndex + direction;
-		if (num >= this.CurrentList.Count)
+		int nextIndex = originIndex + direction;
+		if (nextIndex >= this.CurrentList.Count)
 		{
-			num = 0;
+			nextIndex = 0;
 		}
-		else if (num < 0)
+		else if (nextIndex < 0)
 		{
-			num = this.CurrentList.Count - 1;
+			nextIndex = this.CurrentList.Count - 1;
 		}
-		if (this.CurrentList[num].IsSelectable)
+		if (this.CurrentList[nextIndex].IsSelectable)
 		{
-			return num;
+			return nextIndex;
 		}
-		return this.GetNextViableIndex(num, direction);
+		return this.GetNextViableIndex(nextIndex, direction);
 	}
 
 	public void SelectDisplayable(IMenuListDisplayable displayable, bool animate = false)
