@@ -119,17 +119,17 @@ public class MenuListItem : MonoBehaviour, ISelectionViewSelectable
 		if (this.AdditionalElements.Count > 0)
 		{
 			this.AdditionalElementsOriginalColor = new List<Color>();
-			foreach (GameObject gameObject in this.AdditionalElements)
+			foreach (GameObject element in this.AdditionalElements)
 			{
-				tk2dBaseSprite component = gameObject.GetComponent<tk2dBaseSprite>();
-				tk2dTextMesh component2 = gameObject.GetComponent<tk2dTextMesh>();
-				if (component != null)
+				tk2dBaseSprite sprite = element.GetComponent<tk2dBaseSprite>();
+				tk2dTextMesh textMesh = element.GetComponent<tk2dTextMesh>();
+				if (sprite != null)
 				{
-					this.AdditionalElementsOriginalColor.Add(component.color);
+					this.AdditionalElementsOriginalColor.Add(sprite.color);
 				}
-				else if (component2 != null)
+				else if (textMesh != null)
 				{
-					this.AdditionalElementsOriginalColor.Add(component2.color);
+					this.AdditionalElementsOriginalColor.Add(textMesh.color);
 				}
 			}
 		}
@@ -250,17 +250,17 @@ public class MenuListItem : MonoBehaviour, ISelectionViewSelectable
 		{
 			if (expanded)
 			{
-				ScaleTween.StartTween(this.background.gameObject, new Vector2(0f, 1f), Vector2.one, 0.08f, ScaleTween.Type.Linear, 0f);
+				ScaleTween.StartTween(this.background.gameObject, new Vector2(0f, 1f), Vector2.one, ChangePositionTime, ScaleTween.Type.Linear, 0f);
 				// Background scales in horizontally from the icon's half-width while the icon
 				// slides out from centre; both take ChangePositionTime.
-				PositionTween.StartTween(this.background.gameObject, new Vector3(this.IconGO.GetComponent<tk2dBaseSprite>().GetUntrimmedBounds().size.x / 2f, 0f, 0f), Vector3.zero, 0.08f, PositionTween.Type.Linear, 0f);
-				PositionTween.StartTween(this.IconGO, Vector3.zero, this.originalIconPos, 0.08f, PositionTween.Type.Linear, 0f);
+				PositionTween.StartTween(this.background.gameObject, new Vector3(this.IconGO.GetComponent<tk2dBaseSprite>().GetUntrimmedBounds().size.x / 2f, 0f, 0f), Vector3.zero, ChangePositionTime, PositionTween.Type.Linear, 0f);
+				PositionTween.StartTween(this.IconGO, Vector3.zero, this.originalIconPos, ChangePositionTime, PositionTween.Type.Linear, 0f);
 			}
 			else
 			{
-				ScaleTween.StartTween(this.background.gameObject, Vector2.one, new Vector2(0f, 1f), 0.08f, ScaleTween.Type.Linear, 0f);
-				PositionTween.StartTween(this.background.gameObject, Vector3.zero, new Vector3(this.IconGO.GetComponent<tk2dBaseSprite>().GetUntrimmedBounds().size.x / 2f, 0f, 0f), 0.08f, PositionTween.Type.Linear, 0f);
-				PositionTween.StartTween(this.IconGO, this.IconGO.transform.localPosition, Vector3.zero, 0.08f, PositionTween.Type.Linear, 0f);
+				ScaleTween.StartTween(this.background.gameObject, Vector2.one, new Vector2(0f, 1f), ChangePositionTime, ScaleTween.Type.Linear, 0f);
+				PositionTween.StartTween(this.background.gameObject, Vector3.zero, new Vector3(this.IconGO.GetComponent<tk2dBaseSprite>().GetUntrimmedBounds().size.x / 2f, 0f, 0f), ChangePositionTime, PositionTween.Type.Linear, 0f);
+				PositionTween.StartTween(this.IconGO, this.IconGO.transform.localPosition, Vector3.zero, ChangePositionTime, PositionTween.Type.Linear, 0f);
 			}
 		}
 		else if (expanded)
