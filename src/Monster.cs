@@ -303,15 +303,15 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
         // At Level 25 the tier is 2, so both stats rise by 35 * 2 = 70.
         if (!BelongsToPlayer)
         {
-            int level = 1;
+            int tier = 1;
             if (Level > 50)
-                level = 4;
+                tier = 4;
             else if (Level > 30)
-                level = 3;
+                tier = 3;
             else if (Level > 20)
-                level = 2;
-            currentStats.attack += levelMulti * level;
-            currentStats.magic += levelMulti * level;
+                tier = 2;
+            currentStats.attack += levelMulti * tier;
+            currentStats.magic += levelMulti * tier;
         }
 
         Equipment.CalculateMonsterStats();

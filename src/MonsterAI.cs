@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class MonsterAI : MonoBehaviour 
 {
-    private const float MonsterActingDelay = 0.3f;
+    private const float BuffChanceDropPerTurn = 0.3f;
 
     public float DamageScore { get; protected set; }
     public int HitsCount { get; protected set; }
@@ -236,7 +236,7 @@ public class MonsterAI : MonoBehaviour
 
             // The chance of buffing drops by 0.3 each turn. On turn 1 it is 0.4, and from turn 3
             // onward buffs always rate about -1.
-            float value = 0.7f - MonsterActingDelay * CombatController.Instance.TurnCount;
+            float value = 0.7f - BuffChanceDropPerTurn * CombatController.Instance.TurnCount;
             float chance = Random.Range(0.0f, 1.0f) <= value ? 1.0f : -1.0f;
 
             return chance + Random.Range(0.0f, 0.1f);
