@@ -63,13 +63,13 @@ public class MinimapTileView : MonoBehaviour
         }
 
         Color areaColor = entry.MapArea.MinimapColor;
-        Color another = new Color(areaColor.r * 0.5f, areaColor.g * 0.5f, areaColor.b * 0.5f);
+        Color innerColor = new Color(areaColor.r * 0.5f, areaColor.g * 0.5f, areaColor.b * 0.5f);
 
         Background.color = areaColor;
-        InnerSprite.color = another;
+        InnerSprite.color = innerColor;
         foreach (var door in Doors)
         {
-            door.color = another;
+            door.color = innerColor;
         }
 
         // The area's Z offset decides which area draws on top where tiles overlap.

@@ -42,7 +42,7 @@ public class MinimapView : MonoBehaviour
             for(int x = 0; x < Width; ++x)
             {
                 GameObject instance = Instantiate(TilePrefab.gameObject);
-                MinimapTileView obj = instance.GetComponent<MinimapTileView>();
+                MinimapTileView tile = instance.GetComponent<MinimapTileView>();
                 
                 instance.transform.SetParent(transform, false);
                 Vector3 pos;
@@ -52,7 +52,7 @@ public class MinimapView : MonoBehaviour
                 pos.z = -0.1f;
                 instance.transform.localPosition = pos;
 
-                tiles.Add(obj);
+                tiles.Add(tile);
             }
         }
 

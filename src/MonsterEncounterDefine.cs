@@ -34,12 +34,12 @@ public class MonsterEncounterDefine : MonoBehaviour {
 		// Picks a config with chance proportional to its weight. With weights 1 and 3, a roll in
 		// [0,1) picks the first and [1,4) the second.
 		float random = Random.Range(0f, totalWeigth),
-			  temp = 0;
+			  cumulativeWeight = 0;
 
 		foreach(MonsterEncounter.EncounterConfig config in EncounterDefinitions) {
-			temp += config.weight;
+			cumulativeWeight += config.weight;
 
-			if(random < temp)
+			if(random < cumulativeWeight)
 				return config;
 		}
 

@@ -25,8 +25,8 @@ public class PassiveProliferate : PassiveSkill
 	}
 	public void ProliferateProcEffect(Monster target)
 	{
-		var obj = Instantiate(ParticleEffect);
-		obj.transform.position = target.transform.position + new Vector3(0,0,-3);
-		obj.AddComponent<ParticleAutoDestroyer>();
+		var effect = Instantiate(ParticleEffect);
+		effect.transform.position = target.transform.position + new Vector3(0,0,-3);
+		effect.AddComponent<ParticleAutoDestroyer>();
 	}
 }
