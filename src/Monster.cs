@@ -195,7 +195,7 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
     {
         BuffManager.AddSpecialBuff(BuffManager.ESpecialBuff.Infinity);
 
-        GameObject effect = (GameObject)Instantiate(Prefabs.Instance.InfinityBuffEffect);
+        GameObject effect = Instantiate(Prefabs.Instance.InfinityBuffEffect);
         effect.transform.position = monster.transform.position + new Vector3(0.0f, 0.0f, -3.0f);
         effect.AddComponent<ParticleAutoDestroyer>();
 
@@ -453,7 +453,7 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
 
     public void AddShield(Monster source, int shield)
     {
-        GameObject go = (GameObject)Instantiate(Prefabs.Instance.DamageShield);
+        GameObject go = Instantiate(Prefabs.Instance.DamageShield);
         DamageNumber number = go.GetComponent<DamageNumber>();
         number.InitDamage(shield, -Direction);
 
@@ -476,7 +476,7 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
 
         SkillManager.OnHeal(this);
 
-        GameObject go = (GameObject)Instantiate(Prefabs.Instance.DamageHeal);
+        GameObject go = Instantiate(Prefabs.Instance.DamageHeal);
         DamageNumber number = go.GetComponent<DamageNumber>();
         number.InitDamage(healValue, -Direction);
 
@@ -500,7 +500,7 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
             if(manaDelta > 0)
                 SFXController.Instance.PlaySFX(SFXController.Instance.SFXRecoverMana, 1.0f, 1.0f);
 
-            GameObject go = (GameObject)Instantiate(Prefabs.Instance.DamageMana);
+            GameObject go = Instantiate(Prefabs.Instance.DamageMana);
             DamageNumber number = go.GetComponent<DamageNumber>();
             number.InitDamage(manaDelta, -Direction);
 
@@ -523,9 +523,9 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
     {
         GameObject go = null;
         if (isCritical && damage > 0)
-            go = (GameObject)Instantiate(Prefabs.Instance.DamageCritical);
+            go = Instantiate(Prefabs.Instance.DamageCritical);
         else
-            go = (GameObject)Instantiate(Prefabs.Instance.DamageNormal);
+            go = Instantiate(Prefabs.Instance.DamageNormal);
         DamageNumber number = go.GetComponent<DamageNumber>();
         number.InitDamage(damage, -Direction);
 

@@ -62,7 +62,7 @@ public class MonsterManager : MonoBehaviour
 
     public Monster AddMonsterByPrefab(GameObject monsterPrefab, bool loadingSaveGame = false)
     {
-        GameObject monsterGO = (GameObject)GameObject.Instantiate(monsterPrefab);
+        GameObject monsterGO = GameObject.Instantiate(monsterPrefab);
 
         Monster monster = monsterGO.GetComponent<Monster>();
         monster.BelongsToPlayer = true;

@@ -27,7 +27,7 @@ public class MonsterVisuals : MonoBehaviour
 					// nested systems come along inside their parent's copy and are not duplicated.
 					if (system.transform.parent == monster.transform)
 					{
-						GameObject go = (GameObject)GameObject.Instantiate(system.gameObject);
+						GameObject go = GameObject.Instantiate(system.gameObject);
 						// With worldPositionStays false, the copy keeps its local offset relative
 						// to this view rather than its world position.
 						go.transform.SetParent(transform, false);

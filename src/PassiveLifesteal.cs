@@ -10,6 +10,6 @@ public class PassiveLifesteal : PassiveSkill
 	public override void OnActionDamageHit(ActionDamage action, Monster target, ref float damage, bool isCritical)
 	{
 		if (!IsPreview(action.Action))
-			action.Action.Caster.Heal((int)Mathf.RoundToInt(damage * LifestealPercent * action.Action.Caster.CurrentStats.healMultiplicator), false);
+			action.Action.Caster.Heal(Mathf.RoundToInt(damage * LifestealPercent * action.Action.Caster.CurrentStats.healMultiplicator), false);
 	}
 }

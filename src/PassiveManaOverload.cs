@@ -10,8 +10,8 @@ public class PassiveManaOverload : PassiveSkill
 	public override void OnCalculateStatsPostMultiplication(Monster monster)
 	{
 		var stats = monster.CurrentStats;
-		stats.attack += (int)Mathf.RoundToInt(stats.mana * IncreaseValue);
-		stats.magic += (int)Mathf.RoundToInt(stats.mana * IncreaseValue);
+		stats.attack += Mathf.RoundToInt(stats.mana * IncreaseValue);
+		stats.magic += Mathf.RoundToInt(stats.mana * IncreaseValue);
 		monster.CurrentStats = stats;
 	}
 }

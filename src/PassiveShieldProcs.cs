@@ -20,7 +20,7 @@ public class PassiveShieldProcs : PassiveSkill
 		int shield = 0;
 		switch (ProcType)
 		{
-		case ShieldProcType.Mana: shield = (int)Mathf.RoundToInt(action.Action.Caster.MaxMana * Shield); break;
+		case ShieldProcType.Mana: shield = Mathf.RoundToInt(action.Action.Caster.MaxMana * Shield); break;
 		}
 
 		action.Action.Caster.AddShield(action.Action.Caster, shield);
