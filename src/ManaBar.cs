@@ -41,11 +41,11 @@ public class ManaBar : MonoBehaviour
 	{
 		// Clamped to 0..1 so overspending or overfilled mana never draws past the bar; a zero
 		// MaxMana gives NaN.
-		float percent = Mathf.Clamp((float)Monster.CurrentMana / (float)Monster.MaxMana, 0f, 1f);
+		float percent = Mathf.Clamp((float)Monster.CurrentMana / Monster.MaxMana, 0f, 1f);
 		float previewPercent = percent;
 		if (previewAction != null)
 		{
-			previewPercent = Mathf.Clamp((float)(Monster.CurrentMana - previewAction.GetManaCost(Monster)) / (float)Monster.MaxMana, 0f, 1f);
+			previewPercent = Mathf.Clamp((float)(Monster.CurrentMana - previewAction.GetManaCost(Monster)) / Monster.MaxMana, 0f, 1f);
 		}
 
 		// Mana shows the post-cost value while Preview, drawn as full current mana, pulses in the

@@ -252,7 +252,7 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
     {
         // Defense is weighed against a level-dependent constant, so the result stays below 1. At
         // Level 5 with defense 85 it is 85 / (85 + 85) = 0.5.
-        return (float)CurrentStats.defense / (float)((Level + 12) * 5 + CurrentStats.defense);
+        return (float)CurrentStats.defense / ((Level + 12) * 5 + CurrentStats.defense);
     }
 
     public void CalculateCurrentStats()
@@ -420,7 +420,7 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
         float gold = (5.0f + Level) * CurrentStats.GoldMultiplicator;
         // At Level 5, with a rating halfway to DifficultyRatingCount and a gold multiplier of 1,
         // this gives 10 * 3.0 = 30 gold.
-        gold *= Mathf.Lerp(2.5f, 3.5f, (float)DifficultyRating / (float)GameDefines.DifficultyRatingCount);
+        gold *= Mathf.Lerp(2.5f, 3.5f, (float)DifficultyRating / GameDefines.DifficultyRatingCount);
         return Mathf.RoundToInt(gold);
     }
 
@@ -432,8 +432,8 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
         if (Level == 1)
             expBase *= 2.1f;
         else if (Level < 10)
-            expBase *= Mathf.Lerp(1.3f, 1.0f, (float)Level / 10.0f);
-        expBase *= Mathf.Lerp(0.8f, 1.2f, (float)DifficultyRating / (float)GameDefines.DifficultyRatingCount);
+            expBase *= Mathf.Lerp(1.3f, 1.0f, Level / 10.0f);
+        expBase *= Mathf.Lerp(0.8f, 1.2f, (float)DifficultyRating / GameDefines.DifficultyRatingCount);
         expBase *= CurrentStats.ExpMultiplicator;
         return (int)expBase;
     }
@@ -572,9 +572,9 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
         if (!BelongsToPlayer)
         {
             if (CurrentHealth < 0)
-                CombatController.Instance.CombatResult.OverkillDamagePercent += (float)damage / (float)MaxHealth / 3.0f;
+                CombatController.Instance.CombatResult.OverkillDamagePercent += (float)damage / MaxHealth / 3.0f;
             if (CurrentHealth - damage < 0)
-                CombatController.Instance.CombatResult.OverkillDamagePercent += (float)(damage - CurrentHealth) / (float)MaxHealth / 3.0f;
+                CombatController.Instance.CombatResult.OverkillDamagePercent += (float)(damage - CurrentHealth) / MaxHealth / 3.0f;
         }
 
         // The shield absorbs damage before health does. For example, 30 damage against a shield of

@@ -153,7 +153,7 @@ public class MonsterAI : MonoBehaviour
 
             foreach (Monster enemy in CombatController.Instance.Enemies)
             {
-                float healthPercent = (float)enemy.CurrentHealth / (float)enemy.MaxHealth;
+                float healthPercent = (float)enemy.CurrentHealth / enemy.MaxHealth;
                 if (!enemy.IsDead() && !enemy.AI.WillReceiveHeal && healthPercent < 0.75f)
                 {
                     // The heal rating favors expensive heals and hurt allies. Allies already
@@ -276,7 +276,7 @@ public class MonsterAI : MonoBehaviour
             if (action.GetComponent<ActionHeal>() != null)
             {
                 // Heals go to the ally with the lowest health fraction, with a little randomness.
-                rating = 1.0f - (float)target.CurrentHealth / (float)target.MaxHealth + Random.Range(0.0f, 0.1f);
+                rating = 1.0f - (float)target.CurrentHealth / target.MaxHealth + Random.Range(0.0f, 0.1f);
             }
             else if (action.GetComponent<ActionBuff>() != null)
             {
@@ -292,7 +292,7 @@ public class MonsterAI : MonoBehaviour
                 // Allies that lack all of the buffs rate higher, favoring healthy and
                 // high-difficulty monsters.
                 if (rating == 0)
-                    rating = (float)target.CurrentHealth / (float)target.MaxHealth + target.DifficultyRating * 0.15f + Random.Range(0.0f, 0.4f);
+                    rating = (float)target.CurrentHealth / target.MaxHealth + target.DifficultyRating * 0.15f + Random.Range(0.0f, 0.4f);
             }
             else
                 rating = Random.Range(0.0f, 1.0f);
