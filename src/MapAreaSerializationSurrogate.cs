@@ -16,8 +16,6 @@ public class MapAreaSerializationSurrogate : ISerializationSurrogate
     public System.Object SetObjectData(System.Object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
     {
         string prefabName = (string)info.GetValue("prefabName", typeof(string));
-        var newMapArea = Resources.Load<GameObject>("MapAreas/" + prefabName).GetComponent<MapArea>();
-
-        return newMapArea;
+        return Resources.Load<GameObject>("MapAreas/" + prefabName).GetComponent<MapArea>();
     }
 }

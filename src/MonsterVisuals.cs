@@ -31,8 +31,7 @@ public class MonsterVisuals : MonoBehaviour
 						// With worldPositionStays false, the copy keeps its local offset relative
 						// to this view rather than its world position.
 						go.transform.SetParent(transform, false);
-						Vector3 localPosition = system.transform.localPosition;
-						go.transform.localPosition = localPosition;
+						go.transform.localPosition = system.transform.localPosition;
 						particleEffects.Add(go);
 					}
 				}
