@@ -206,16 +206,16 @@ public class MonsterAI : MonoBehaviour
                 {
                     if (!enemy.IsDead())
                     {
-                        bool hasAll = false;
+                        bool hasAnyBuff = false;
                         foreach (BuffManager.BuffType type in buff.Buffs)
                         {
                             if (enemy.BuffManager.HasBuff(type))
                             {
-                                hasAll = true;
+                                hasAnyBuff = true;
                                 break;
                             }
                         }
-                        if (!hasAll)
+                        if (!hasAnyBuff)
                         {
                             found = true;
                             break;
