@@ -155,14 +155,14 @@ public class ScaleTween : MonoBehaviour
                 }
                 break;
             case Type.PulseOnce:
-                float val = dTimeAcc / currentTween.duration;
-                if(val < 0.5f)
+                float progress = dTimeAcc / currentTween.duration;
+                if(progress < 0.5f)
                 {
-                    transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, val * 2);
+                    transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, progress * 2);
                 }
                 else
                 {
-                    transform.localScale = Vector3.Lerp(currentTween.endScale, currentTween.startScale, (val - 0.5f) * 2);
+                    transform.localScale = Vector3.Lerp(currentTween.endScale, currentTween.startScale, (progress - 0.5f) * 2);
                 }
                 if(dTimeAcc >= currentTween.duration)
                 {
@@ -170,12 +170,12 @@ public class ScaleTween : MonoBehaviour
                 }
                 break;
             case Type.PulseEndless:
-                float val2 = 0.5f - 0.5f * Mathf.Cos(dTimeAcc / currentTween.duration * Mathf.PI * 2.0f);
-                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, val2);
+                float pulse = 0.5f - 0.5f * Mathf.Cos(dTimeAcc / currentTween.duration * Mathf.PI * 2.0f);
+                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, pulse);
                 break;     
             case Type.Accelerated:
-                float val3 = Mathf.Pow(dTimeAcc / currentTween.duration, 2);
-                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, val3);
+                float easedIn = Mathf.Pow(dTimeAcc / currentTween.duration, 2);
+                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, easedIn);
                 if(dTimeAcc >= currentTween.duration)
                 {
                     EndTween();
@@ -184,8 +184,8 @@ public class ScaleTween : MonoBehaviour
             case Type.Decelerated:
                 // Cubic ease-out, stronger than PositionTween's quadratic. At p=0.5 it has covered
                 // 87.5% of the distance.
-                float val4 = 1 - Mathf.Pow(1 - (dTimeAcc / currentTween.duration), 3);
-                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, val4);
+                float easedOut = 1 - Mathf.Pow(1 - (dTimeAcc / currentTween.duration), 3);
+                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, easedOut);
                 if(dTimeAcc >= currentTween.duration)
                 {
                     EndTween();
