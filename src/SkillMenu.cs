@@ -347,14 +347,14 @@ public class SkillMenu : MonoBehaviour
     {
         this.monster = monster;
 
-        SkillTree[] skills = monster.SkillManager.SkillTrees;
-        skillTreeCount = skills.Length;
+        SkillTree[] skillTrees = monster.SkillManager.SkillTrees;
+        skillTreeCount = skillTrees.Length;
         // Gap of 2 units between neighbouring trees: with 3 trees of width 40 each, total is 2*2 +
         // 120 = 124.
-        float totalWidth = (skills.Length - 1) * 2;
-        for (int i = 0; i < skills.Length; i++)
+        float totalWidth = (skillTrees.Length - 1) * 2;
+        for (int i = 0; i < skillTrees.Length; i++)
         {
-            SetupSkillTree(skills[i], i);
+            SetupSkillTree(skillTrees[i], i);
             // Tier1's TotalWidth is taken as the width of the whole tree column.
             totalWidth += TreeViews[i].Tier1.TotalWidth;
         }
@@ -397,7 +397,7 @@ public class SkillMenu : MonoBehaviour
 
     private void SetupPositions(float totalWidth)
     {
-        SkillTree[] skills = monster.SkillManager.SkillTrees;
+        SkillTree[] skillTrees = monster.SkillManager.SkillTrees;
 
         // The start x is taken before clamping to MinWidth, so narrow trees stay centred while the
         // background is still drawn at the minimum width.
@@ -407,7 +407,7 @@ public class SkillMenu : MonoBehaviour
             totalWidth = MinWidth;
         for (int i = 0; i < TreeViews.Count; i++)
         {
-            if (i < skills.Length)
+            if (i < skillTrees.Length)
             {
                 FullSkillTreeView fv = TreeViews[i];
                 // Trees are laid out left to right around 0: with total 124, the first 40-wide
@@ -651,7 +651,7 @@ public class SkillMenu : MonoBehaviour
     private BaseSkillIcon MapTreeSkillToBaseSkill(SkillTreeIcon icon)
     {
         // Total number of active skills in this tier over all trees, counted left to right.
-        int maxCount = 0;
+        int totalCount = 0;
         int currentIndex = 0;
         foreach (FullSkillTreeView v in TreeViews)
         {
@@ -660,17 +660,17 @@ public class SkillMenu : MonoBehaviour
                 break;
             if (v.GetByTier(icon.SkillTreeView.Tier) == icon.SkillTreeView)
             {
-                currentIndex = maxCount + icon.IndexOfActive;
+                currentIndex = totalCount + icon.IndexOfActive;
             }
-            maxCount += v.GetByTier(icon.SkillTreeView.Tier).SkillCount;
+            totalCount += v.GetByTier(icon.SkillTreeView.Tier).SkillCount;
         }
 
-        if (currentIndex < (maxCount - baseSkillCount) / 2)
+        if (currentIndex < (totalCount - baseSkillCount) / 2)
             return BaseSkills[0];
-        if (currentIndex >= (maxCount - baseSkillCount) / 2 + (baseSkillCount))
+        if (currentIndex >= (totalCount - baseSkillCount) / 2 + (baseSkillCount))
             return BaseSkills[baseSkillCount - 1];
 
-        return BaseSkills[currentIndex - (maxCount - baseSkillCount) / 2];
+        return BaseSkills[currentIndex - (totalCount - baseSkillCount) / 2];
     }
 
     /// <summary>
@@ -679,23 +679,23 @@ public class SkillMenu : MonoBehaviour
     /// </summary>
     private SkillTreeIcon MapBaseSkillToTreeSkill(BaseSkillIcon icon, int index, int tier)
     {
-        int maxCount = 0;
+        int totalCount = 0;
         int currentIndex = 0;
-        int trees = 0;
+        int lastTreeWithSkills = 0;
 
         for (int i = 0; i < TreeViews.Count; i++)
         {
             if (i < skillTreeCount)
             {
-                maxCount += TreeViews[i].GetByTier(tier).SkillCount;
+                totalCount += TreeViews[i].GetByTier(tier).SkillCount;
                 if (TreeViews[i].GetByTier(tier).SkillCount > 0)
-                    trees = i;
+                    lastTreeWithSkills = i;
             }
         }
 
-        int iconOffset = Mathf.Max((maxCount - baseSkillCount) / 2, 0);
+        int iconOffset = Mathf.Max((totalCount - baseSkillCount) / 2, 0);
 
-        for (int i = 0; i <= trees; i++)
+        for (int i = 0; i <= lastTreeWithSkills; i++)
         {
             FullSkillTreeView v = TreeViews[i];
             if (iconOffset + index < currentIndex + v.GetByTier(tier).SkillCount)
@@ -703,13 +703,13 @@ public class SkillMenu : MonoBehaviour
                 // Centres active skills among the tree's icon slots: with 5 slots and 3 skills,
                 // the first skill is in slot 1.
                 int offset = (1 + v.GetByTier(tier).Icons.Count - v.GetByTier(tier).SkillCount) / 2;
-                int real = iconOffset + index - currentIndex + offset;
-                return v.GetByTier(tier).Icons[real];
+                int iconIndex = iconOffset + index - currentIndex + offset;
+                return v.GetByTier(tier).Icons[iconIndex];
             }
             currentIndex += v.GetByTier(tier).SkillCount;
         }
 
-        return TreeViews[trees].GetByTier(tier).GetLeftmostActiveSkill();
+        return TreeViews[lastTreeWithSkills].GetByTier(tier).GetLeftmostActiveSkill();
     }
 
     private ISelectionViewSelectable GetNextSkillHorizontaly(int dir)
