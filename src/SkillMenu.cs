@@ -322,7 +322,7 @@ public class SkillMenu : MonoBehaviour
             {
                 // Every tier of tree i gets delay value i, so trees animate in one after another
                 // while a tree's tiers move together.
-                OpeningAnim.Add(t.GetByTier(j).gameObject, i * 1);
+                OpeningAnim.Add(t.GetByTier(j).gameObject, i);
             }
             i++;
         }
@@ -763,7 +763,7 @@ public class SkillMenu : MonoBehaviour
     /// </summary>
     private FullSkillTreeView GetNextViableSkillTreeView(int index, int dir, int tier)
     {
-        int treeIndex = index = index + dir;
+        int treeIndex = index + dir;
         if (treeIndex < 0)
         {
             treeIndex = skillTreeCount - 1;
