@@ -57,7 +57,7 @@ public class SelectionView : MonoBehaviour
 		selectionArrows = new List<tk2dSprite>();
 		for(int i = 0; i < SELECTION_ARROW_COUNT; ++i)
 		{
-		    GameObject arrow = (GameObject)GameObject.Instantiate(Prefabs.Instance.SelectionArrow);
+		    GameObject arrow = GameObject.Instantiate(Prefabs.Instance.SelectionArrow);
 			arrow.transform.SetParent(transform, false);
 			arrow.transform.localScale = Vector3.one;
 			selectionArrows.Add(arrow.GetComponent<tk2dSprite>());

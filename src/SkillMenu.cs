@@ -442,7 +442,7 @@ public class SkillMenu : MonoBehaviour
             if (monster.SkillManager.BaseSkills[j].GetComponent<BaseSkill>() is BaseAction) continue;
             if (baseSkillCount >= BaseSkills.Count)
             {
-                GameObject go = (GameObject)Instantiate(BaseSkillPrefab);
+                GameObject go = Instantiate(BaseSkillPrefab);
                 BaseSkillIcon icon = go.GetComponent<BaseSkillIcon>();
                 go.transform.SetParent(BaseSkillsContainer.transform, false);
 
@@ -499,7 +499,7 @@ public class SkillMenu : MonoBehaviour
 
     private SkillTreeView CreateNewSkillTreeView(int tier)
     {
-        GameObject go = (GameObject)Instantiate(SkillBackgroundPrefab);
+        GameObject go = Instantiate(SkillBackgroundPrefab);
         go.transform.SetParent(SkillTreeRoot.transform, false);
 
         // Rows are 30 apart with tier 0 at the bottom (y = 45) and tier 4 at the top (y = -75);
