@@ -110,7 +110,7 @@ public class SkillMenu : MonoBehaviour
         /// </summary>
         public void SetXPos(float newPos)
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < SkillTree.TierCount; i++)
             {
                 SkillTreeView s = GetByTier(i);
                 Vector3 pos = s.transform.localPosition;
@@ -318,7 +318,7 @@ public class SkillMenu : MonoBehaviour
         int i = 0;
         foreach (SkillMenu.FullSkillTreeView t in TreeViews)
         {
-            for (int j = 0; j < 5; j++)
+            for (int j = 0; j < SkillTree.TierCount; j++)
             {
                 // Every tier of tree i gets delay value i, so trees animate in one after another
                 // while a tree's tiers move together.
@@ -417,7 +417,7 @@ public class SkillMenu : MonoBehaviour
             }
             else
             {
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < SkillTree.TierCount; j++)
                 {
                     TreeViews[i].GetByTier(j).gameObject.SetActive(false);
                 }
