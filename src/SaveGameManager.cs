@@ -86,9 +86,9 @@ public class SaveGameManager : MonoBehaviour
             FillChampionScores();
         }
 
-        if(IsVersionOrOlder(saveData, 0, 0, 5) && ProgressManager.Instance.MonsterArmy.Count > 10)
+        if(IsVersionOrOlder(saveData, 0, 0, 5) && ProgressManager.Instance.MonsterArmy.Count > MonsterArmyMenu.MaxArmySize)
         {
-            ProgressManager.Instance.MonsterArmy.RemoveRange(10, ProgressManager.Instance.MonsterArmy.Count - 10);
+            ProgressManager.Instance.MonsterArmy.RemoveRange(MonsterArmyMenu.MaxArmySize, ProgressManager.Instance.MonsterArmy.Count - MonsterArmyMenu.MaxArmySize);
         }
     }
 
