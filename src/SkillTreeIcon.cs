@@ -109,7 +109,6 @@ public class SkillTreeIcon : MonoBehaviour, ISelectionViewSelectable
       if (skill != null)
       {
          gameObject.SetActive(true);
-         gameObject.SetActive(true);
          Icon.SetSprite(skill.Skill.GetIcon());
          UpdateColor();
       }
