@@ -13,9 +13,8 @@ public class ReferenceableSerializationSurrogate : ISerializationSurrogate
     public System.Object SetObjectData(System.Object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
     {
         int id = (int)info.GetValue("ID", typeof(int));
-        Referenceable referenceable = WorldData.GetReferenceable(id);
 
-        return referenceable;
+        return WorldData.GetReferenceable(id);
     }
 
     public WorldData WorldData { get; set; }

@@ -20,7 +20,6 @@ public class Vector2SerializationSurrogate : ISerializationSurrogate
         Vector2 v = (Vector2)obj;
         v.x = (float)info.GetValue("x", typeof(float));
         v.y = (float)info.GetValue("y", typeof(float));
-        obj = v;
-        return obj;
+        return v;
     }
 }

@@ -22,7 +22,6 @@ public class Vector3SerializationSurrogate : ISerializationSurrogate
         v.x = (float)info.GetValue("x", typeof(float));
         v.y = (float)info.GetValue("y", typeof(float));
         v.z = (float)info.GetValue("z", typeof(float));
-        obj = v;
-        return obj;
+        return v;
     }
 }
