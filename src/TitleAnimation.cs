@@ -18,11 +18,11 @@ public class TitleAnimation : MonoBehaviour
             ScaleTween.QueueTween(TitleInstances[i].gameObject, bounceScale, Vector2.one, 1f, ScaleTween.Type.Accelerated, 0f);
 
             // The first copy gets full alpha and the rest half, so the echoes stay behind it.
-            float bonus = i == 0 ? 1.0f : 0.5f;
-            Color lowColor = new Color(0.85f, 0.85f, 0.85f, 0.5f * bonus);
+            float alphaFactor = i == 0 ? 1.0f : 0.5f;
+            Color lowColor = new Color(0.85f, 0.85f, 0.85f, 0.5f * alphaFactor);
 
             ColorTween.StartTween(TitleInstances[i].gameObject, GameDefines.WhiteZeroA, lowColor, 1f, ColorTween.Type.Linear, 0f);
-            Color highColor = i == 0 ? new Color(0.56f, 0.56f, 0.56f, 1f * bonus) : new Color(0.75f, 0.75f, 0.75f, 1f * bonus);
+            Color highColor = i == 0 ? new Color(0.56f, 0.56f, 0.56f, 1f * alphaFactor) : new Color(0.75f, 0.75f, 0.75f, 1f * alphaFactor);
             ColorTween.QueueTween(TitleInstances[i].gameObject, lowColor, highColor, 1f, ColorTween.Type.Linear, 0f);
 
             // Queued after the two fades, so the endless pulse starts once they finish, about 2
