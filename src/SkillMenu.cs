@@ -401,7 +401,7 @@ public class SkillMenu : MonoBehaviour
 
         // The start x is taken before clamping to MinWidth, so narrow trees stay centred while the
         // background is still drawn at the minimum width.
-        float currentWidth = -totalWidth / 2;
+        float currentX = -totalWidth / 2;
 
         if (totalWidth < MinWidth)
             totalWidth = MinWidth;
@@ -412,8 +412,8 @@ public class SkillMenu : MonoBehaviour
                 FullSkillTreeView fv = TreeViews[i];
                 // Trees are laid out left to right around 0: with total 124, the first 40-wide
                 // tree is centred at -62 + 20 = -42.
-                fv.SetXPos(currentWidth + TreeViews[i].Tier1.TotalWidth / 2);
-                currentWidth += TreeViews[i].Tier1.TotalWidth + 2;
+                fv.SetXPos(currentX + TreeViews[i].Tier1.TotalWidth / 2);
+                currentX += TreeViews[i].Tier1.TotalWidth + 2;
             }
             else
             {
