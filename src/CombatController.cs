@@ -291,24 +291,24 @@ public class CombatController : MonoBehaviour
 	{
 		float monsterStartX = Mathf.RoundToInt(PlayerPos.x + (PlayerMonsters.Count - 1) * MonsterDistance / 2f * Direction);
 
-		Monster p = PlayerMonsters[index];
-		Vector3 monsterPos = new Vector3(monsterStartX - index * MonsterDistance * Direction, PlayerPos.y + (p.Sprite.GetUntrimmedBounds().size.y + p.Sprite.GetUntrimmedBounds().size.y % 2) / 2f + p.FlyingOffset, index * -0.1f);
+		Monster monster = PlayerMonsters[index];
+		Vector3 monsterPos = new Vector3(monsterStartX - index * MonsterDistance * Direction, PlayerPos.y + (monster.Sprite.GetUntrimmedBounds().size.y + monster.Sprite.GetUntrimmedBounds().size.y % 2) / 2f + monster.FlyingOffset, index * -0.1f);
 
-		p.CombatPos = monsterPos;
-		p.transform.position = monsterPos;
-		Vector3 scale = p.transform.localScale;
+		monster.CombatPos = monsterPos;
+		monster.transform.position = monsterPos;
+		Vector3 scale = monster.transform.localScale;
 		scale.x = Direction;
-		p.transform.localScale = scale;
-		p.StateManager.SetupEnemy(PlayerMonstersFadeinDelay);
-		p.StateManager.StartCombat();
-		p.Direction = Direction;
-		foreach (ParticleSystem particle in p.ParticleEffects)
+		monster.transform.localScale = scale;
+		monster.StateManager.SetupEnemy(PlayerMonstersFadeinDelay);
+		monster.StateManager.StartCombat();
+		monster.Direction = Direction;
+		foreach (ParticleSystem particle in monster.ParticleEffects)
 		{
 			particle.Play();
 		}
-		p.gameObject.SetActive(true);
-		p.StartCombat(index);
-		playerHealthBars[index].Init(p);
+		monster.gameObject.SetActive(true);
+		monster.StartCombat(index);
+		playerHealthBars[index].Init(monster);
 	}
 
 	#endregion
@@ -792,18 +792,18 @@ public class CombatController : MonoBehaviour
 	public bool CheckEndCombat()
 	{
 		//enemies loose
-		bool hasEnemies = true;
+		bool allEnemiesDead = true;
 
 		foreach (Monster enemy in Enemies)
 		{
 			if (!enemy.IsDead())
 			{
-				hasEnemies = false;
+				allEnemiesDead = false;
 				break;
 			}
 		}
 
-		if (hasEnemies) //player wins
+		if (allEnemiesDead) //player wins
 		{
 			if(IsPlayerTurn)
 			{
@@ -818,18 +818,18 @@ public class CombatController : MonoBehaviour
 		}
 
 		//player monsters loose
-		bool hasMonsters = true;
+		bool allMonstersDead = true;
 
 		foreach (Monster monster in PlayerMonsters)
 		{
 			if (!monster.IsDead())
 			{
-				hasMonsters = false;
+				allMonstersDead = false;
 				break;
 			}
 		}
 
-		if (hasMonsters)
+		if (allMonstersDead)
 		{
 			OnEndCombatStarted();
 			WonCombat = false;
@@ -1045,10 +1045,10 @@ public class CombatController : MonoBehaviour
 				{
 					rareMod *= 3f;
 				}
-				float itemReward = UnityEngine.Random.Range(0f, 1f) * rareMod;
-				if (itemReward >= rareness)
+				float itemRarity = UnityEngine.Random.Range(0f, 1f) * rareMod;
+				if (itemRarity >= rareness)
 				{
-					rareness = itemReward;
+					rareness = itemRarity;
 					reward = cachedReward;
 				}
 			}
