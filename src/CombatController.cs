@@ -103,7 +103,7 @@ public class CombatController : MonoBehaviour
 
 		playerHealthBars = new List<HealthBar>();
 		enemyHealthBars = new List<HealthBar>();
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < Constants.ACTIVE_MONSTER_COUNT; i++)
 		{
 			playerHealthBars.Add(CreateHealthBar(false));
 			enemyHealthBars.Add(CreateHealthBar(false));
@@ -261,7 +261,7 @@ public class CombatController : MonoBehaviour
 			monster.StateManager.StartCombat();
 			monster.Recover();
 		}
-		int maxMonsters = Mathf.Min(3, player.Monsters.Active.Count);
+		int maxMonsters = Mathf.Min(Constants.ACTIVE_MONSTER_COUNT, player.Monsters.Active.Count);
 		float monsterStartX = PlayerPos.x - (maxMonsters + 1) * MonsterDistance / 2f * Direction;
 		player.CombatPosition = new Vector3(monsterStartX, PlayerPos.y + player.Sprite.GetUntrimmedBounds().size.y / 2f, player.transform.position.z - 0.5f);
 
@@ -317,7 +317,7 @@ public class CombatController : MonoBehaviour
 	public List<Monster> SetupEnemies(MonsterEncounter.EncounterConfig enemyConfigs, Vector3 enemyPos, bool animate = true, bool isChampion = false)
 	{
 		List<Monster> enemies = new List<Monster>();
-		int maxMonsters = Mathf.Min(3, PlayerController.Instance.Monsters.Active.Count);
+		int maxMonsters = Mathf.Min(Constants.ACTIVE_MONSTER_COUNT, PlayerController.Instance.Monsters.Active.Count);
 
 		//load enemies and get max monster count
 		int i = 0;
@@ -353,7 +353,7 @@ public class CombatController : MonoBehaviour
 
 	public void SetupEnemyPositions(List<Monster> enemies, Vector3 enemyPos)
 	{
-		int maxMonsters = Mathf.Min(3, PlayerController.Instance.Monsters.Active.Count);
+		int maxMonsters = Mathf.Min(Constants.ACTIVE_MONSTER_COUNT, PlayerController.Instance.Monsters.Active.Count);
 		float monsterStartX = Mathf.RoundToInt(enemyPos.x - (maxMonsters -1) * MonsterDistance / 2f * Direction);
 		int i = 0;
 		foreach (Monster enemy in enemies)
