@@ -97,7 +97,7 @@ public class CombatMenu : MonoBehaviour {
                 float portraitOffset = 0;
                 // With Direction 1 the party is shown in reverse so portraits follow screen order.
                 int monsterIndex = GameController.Instance.Combat.Direction == 1 ? monsters.Count - 1 - headerIndex : headerIndex;
-                var monsterPortrait = monsters[monsterIndex];
+                var partyMonster = monsters[monsterIndex];
                 // Three portraits sit at -60, 0 and 60; two sit at -30 and 30; one stays centred
                 // at 0.
                 if (monsters.Count == 3) {
@@ -107,14 +107,14 @@ public class CombatMenu : MonoBehaviour {
                 }
 
                 monsterPortraits[headerIndex].gameObject.SetActive(true);
-                monsterPortraits[headerIndex].SetSelected(monsterPortrait == currentMonster);
-                monsterPortraits[headerIndex].SetMonster(monsterPortrait);
+                monsterPortraits[headerIndex].SetSelected(partyMonster == currentMonster);
+                monsterPortraits[headerIndex].SetMonster(partyMonster);
                 monsterPortraits[headerIndex].transform.localPosition = new Vector3(portraitOffset, monsterPortraits[headerIndex].transform.localPosition.y, -0.1f);
 
                 manaBars[headerIndex].gameObject.SetActive(true);
-                manaBars[headerIndex].SetMonster(monsterPortrait);
+                manaBars[headerIndex].SetMonster(partyMonster);
                 manaBars[headerIndex].transform.localPosition = new Vector3(portraitOffset, manaBars[headerIndex].transform.localPosition.y, -0.1f);
-                manaBars[headerIndex].SetSelected(monsterPortrait == currentMonster);
+                manaBars[headerIndex].SetSelected(partyMonster == currentMonster);
             } else {
                 manaBars[headerIndex].gameObject.SetActive(false);
                 monsterPortraits[headerIndex].gameObject.SetActive(false);

@@ -41,15 +41,15 @@ public class CombatResult
         MonsterActed++;
         // Set when some other living player monster still has to act; when none does, the round
         // counts as a full turn and the partial count restarts.
-        bool isLastMonster = false;
+        bool othersLeftToAct = false;
         foreach (Monster otherMonster in CombatController.Instance.PlayerMonsters)
         {
             if(!otherMonster.FinishedTurn && !otherMonster.IsDead())
             {
-                isLastMonster = true;
+                othersLeftToAct = true;
             }
         }
-        if(!isLastMonster)
+        if(!othersLeftToAct)
         {
             TurnsPlayed++;
             MonsterActed = 0;
@@ -69,13 +69,13 @@ public class CombatResult
         float newHealthiness = 0f;
         // Dead monsters are still counted here, so a dead one pulls the average down with a health
         // ratio of its current over max health.
-        int aliveMonsterCount = combat.PlayerMonsters.Count;
+        int monsterCount = combat.PlayerMonsters.Count;
         for (int i = 0; i < combat.PlayerMonsters.Count; i++)
         {
             newHealthiness += (float)combat.PlayerMonsters[i].CurrentHealth / (float)combat.PlayerMonsters[i].MaxHealth;
 
         }
-        newHealthiness /= aliveMonsterCount;
+        newHealthiness /= monsterCount;
 
         // Running mean over calls: with count n the new value is (old * (n - 2) + sample) / (n -
         // 1), so on the second call the sample replaces the starting 1.

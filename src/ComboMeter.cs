@@ -41,14 +41,14 @@ public class ComboMeter : MonoBehaviour
     {
 
         // Counts living monsters of the side whose turn it is that have not yet acted.
-        int GameObjectsCount = 0;
+        int monstersLeftToAct = 0;
         if (CombatController.Instance.IsPlayerTurn)
         {
             foreach (Monster monster in CombatController.Instance.PlayerMonsters)
             {
                 if (!monster.IsDead() && !monster.FinishedTurn)
                 {
-                    GameObjectsCount++;
+                    monstersLeftToAct++;
                     
                 }
             }
@@ -59,13 +59,13 @@ public class ComboMeter : MonoBehaviour
             {
                 if (!monster.IsDead() && !monster.FinishedTurn)
                 {
-                    GameObjectsCount++;
+                    monstersLeftToAct++;
                     
                 }
             }
         }
         // The combo message only shows while someone on the acting side is still to move.
-        if (GameObjectsCount > 0)
+        if (monstersLeftToAct > 0)
         {
             CombatUIController.Instance.ComboMessage.ShowMessage(LastAttackHitCounter, ComboType);
         }

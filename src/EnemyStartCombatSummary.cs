@@ -79,7 +79,7 @@ public class EnemyStartCombatSummary : MonoBehaviour {
                     skills.Add(newSkillSprite);
                 }
 
-                var skill1 = monster.SkillManager.Passives[i];
+                var passive = monster.SkillManager.Passives[i];
                 var sprite = skills[i];
                 sprite.gameObject.SetActive(true);
 
@@ -103,7 +103,7 @@ public class EnemyStartCombatSummary : MonoBehaviour {
                 float yPos = (-row + maxRowNum * 0.5f - 0.5f) * 18;
                 sprite.transform.localPosition = new Vector3(xPos, yPos, -0.1f);
 
-                sprite.SetSprite(skill1.GetIcon());
+                sprite.SetSprite(passive.GetIcon());
             }
         }
         // The card starts 155 units to the side and grows from zero height while sliding in after
