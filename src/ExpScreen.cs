@@ -73,30 +73,30 @@ public class ExpScreen : MonoBehaviour
 
     void AddExp()
     {
-        int expFirst = 0;
+        int expGain = 0;
         if(state.IsState(States.AddExp))
         {
             // Grants the share of the reward due by now, minus what earlier frames already gave,
             // so the running total tracks elapsed time. Example: reward 100, 40% elapsed, 30
             // granted gives 10 more.
-            expFirst = (int)(state.GetTimePassedInPercent() * expReward) - expAlreadyGranted;
+            expGain = (int)(state.GetTimePassedInPercent() * expReward) - expAlreadyGranted;
         }
         else
         {
             // Outside the AddExp state (a skipped animation) the whole remainder goes at once, so
             // the total never exceeds expReward.
-            expFirst = expReward - expAlreadyGranted;
+            expGain = expReward - expAlreadyGranted;
         }
 
         for(int i = 0; i < ExpSummaries.Count; i++)
         {
-            ExpSummaries[i].AddExp(expFirst);
+            ExpSummaries[i].AddExp(expGain);
             ExpSummaries[i].UpdateExpValues();
         }
 
         SFXController.Instance.PlaySFX(SFXAddExp, 1f, 1);
         // Must be updated after every call, or the next frame would grant the same exp again.
-        expAlreadyGranted += expFirst;
+        expAlreadyGranted += expGain;
     }
 
     public void StartExpScreen()

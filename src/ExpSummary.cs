@@ -60,16 +60,16 @@ public class ExpSummary : MonoBehaviour
             if(monster.Level != oldLevel)
             {
                 //LevelUp
-                GameObject instantiator = Instantiate<GameObject>(LevelUpAnimPrefab);
-                instantiator.transform.SetParent(transform, false);
-                instantiator.transform.localPosition = new Vector3(0, 0, -1);
+                GameObject levelUpAnim = Instantiate<GameObject>(LevelUpAnimPrefab);
+                levelUpAnim.transform.SetParent(transform, false);
+                levelUpAnim.transform.localPosition = new Vector3(0, 0, -1);
 
                 SFXController.Instance.PlaySFX(SFXLevelUp, 1f, 1);
 
                 //GiveSkillPoints Animation
-                GameObject skillInstantiator = Instantiate<GameObject>(SkillPointAnimPrefab);
-                skillInstantiator.transform.SetParent(transform, false);
-                skillInstantiator.transform.localPosition = new Vector3(0, -10.0f, -1);
+                GameObject skillPointAnim = Instantiate<GameObject>(SkillPointAnimPrefab);
+                skillPointAnim.transform.SetParent(transform, false);
+                skillPointAnim.transform.localPosition = new Vector3(0, -10.0f, -1);
             }
         }
     }
