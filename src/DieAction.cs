@@ -50,18 +50,19 @@ public class DieAction : ScriptAction
 				dyingParticle.AddComponent<ParticleAutoDestroyer>();
 			}
 			
-			// Clip progress runs 0 to 1 over the second after the flash; at dTimeAcc 0.75, a is
-			// 0.5 and half the sprite is clipped.
-			float a = Mathf.Clamp01(dTimeAcc - 0.25f);
-			spr.clipTopRight = new Vector2(1, 1 - a);
+			// Clip progress runs 0 to 1 over the second after the flash; at dTimeAcc 0.75,
+			// clipProgress is 0.5 and half the sprite is clipped.
+			float clipProgress = Mathf.Clamp01(dTimeAcc - 0.25f);
+			spr.clipTopRight = new Vector2(1, 1 - clipProgress);
 			Vector3 dyingPos = target.transform.position;
-			// Puts the effect at the clip edge: top of the bounds when a is 0, bottom when a is 1.
-			dyingPos.y += (1 - a * 2) * spr.GetBounds().extents.y;
+			// Puts the effect at the clip edge: top of the bounds when clipProgress is 0, bottom
+			// when it is 1.
+			dyingPos.y += (1 - clipProgress * 2) * spr.GetBounds().extents.y;
 			// Pulls the effect slightly toward the camera so it draws over the sprite.
 			dyingPos.z -= 0.1f;
 			dyingParticle.transform.position = dyingPos;
 			
-			if (a >= 1)
+			if (clipProgress >= 1)
 			{
 				spr.clipTopRight = Vector2.one;
 				spr.color = new Color(1, 1, 1, 0);
