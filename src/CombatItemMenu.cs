@@ -57,6 +57,6 @@ public class CombatItemMenu : MonoBehaviour {
         // The list is locked so a second choice cannot be made while the chosen item's action is
         // being targeted.
         MenuList.SetLocked(true);
-        CombatController.Instance.SelectAction((BaseAction)consumable.CombatConsumable.EffectAction.GetComponent<BaseAction>());
+        CombatController.Instance.SelectAction(consumable.CombatConsumable.EffectAction.GetComponent<BaseAction>());
     }
 }

@@ -72,7 +72,7 @@ public class CombatResult
         int monsterCount = combat.PlayerMonsters.Count;
         for (int i = 0; i < combat.PlayerMonsters.Count; i++)
         {
-            newHealthiness += (float)combat.PlayerMonsters[i].CurrentHealth / (float)combat.PlayerMonsters[i].MaxHealth;
+            newHealthiness += (float)combat.PlayerMonsters[i].CurrentHealth / combat.PlayerMonsters[i].MaxHealth;
 
         }
         newHealthiness /= monsterCount;

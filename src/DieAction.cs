@@ -46,7 +46,7 @@ public class DieAction : ScriptAction
 
 			if (dyingParticle == null)
 			{
-				dyingParticle = (GameObject) Object.Instantiate(Prefabs.Instance.MonsterDyingEffectNormal);
+				dyingParticle = Object.Instantiate(Prefabs.Instance.MonsterDyingEffectNormal);
 				dyingParticle.AddComponent<ParticleAutoDestroyer>();
 			}
 			

@@ -84,7 +84,7 @@ public class ExpSummary : MonoBehaviour
 
             // Fraction of the current level filled, used as the bar's X scale; ExpNeeded of zero
             // would make this divide by zero.
-            float percentage = (float)monster.CurrentExp / (float)monster.ExpNeeded;
+            float percentage = (float)monster.CurrentExp / monster.ExpNeeded;
             ExpBar.scale = new Vector3(percentage, 1, 1);
         }
     }

@@ -30,9 +30,9 @@ public class InfinityBuff : SpecialBuff
 	{
 		MonsterStats currentStats = monster.CurrentStats;
 		// Adds 20% per stack: 3 stacks multiply damage by 1.6.
-		currentStats.damageMultiplicator *= 1f + 0.2f * (float)base.Stacks;
+		currentStats.damageMultiplicator *= 1f + 0.2f * base.Stacks;
 		// Removes 10% per stack, never below 0.1: 3 stacks give 0.7, 9 or more give 0.1.
-		currentStats.poisonMultiplicator *= Mathf.Max(1f - 0.1f * (float)base.Stacks, 0.1f);
+		currentStats.poisonMultiplicator *= Mathf.Max(1f - 0.1f * base.Stacks, 0.1f);
 		monster.CurrentStats = currentStats;
 	}
 }
