@@ -251,26 +251,26 @@ public class ColorTween : MonoBehaviour
             case Type.PulseOnce:
                 // Goes start to end over the first half of the duration and back to start over the
                 // second half.
-                float val = dTimeAcc / currentTween.duration;
-                if(val < 0.5f)
+                float percent = dTimeAcc / currentTween.duration;
+                if(percent < 0.5f)
                 {
-                    SetColor(Color.Lerp(GetStartColor(), GetEndColor(), val * 2));
+                    SetColor(Color.Lerp(GetStartColor(), GetEndColor(), percent * 2));
                 }
                 else
                 {
-                    SetColor(Color.Lerp(GetEndColor(), GetStartColor(), (val - 0.5f) * 2));
+                    SetColor(Color.Lerp(GetEndColor(), GetStartColor(), (percent - 0.5f) * 2));
                 }
                 CheckEndTween();
                 break;
             case Type.PulseEndless:
                 // A cosine wave starting at 0, peaking at 1 at half the duration and returning to
                 // 0. It never ends by itself, so EndTween has to be called explicitly.
-                float val2 = 0.5f - 0.5f * Mathf.Cos(dTimeAcc / currentTween.duration * Mathf.PI * 2.0f);
-                SetColor(Color.Lerp(GetStartColor(), GetEndColor(), val2));
+                float pulsePercent = 0.5f - 0.5f * Mathf.Cos(dTimeAcc / currentTween.duration * Mathf.PI * 2.0f);
+                SetColor(Color.Lerp(GetStartColor(), GetEndColor(), pulsePercent));
                 break;
             case Type.Accelerate:
-                float val3 = Mathf.Pow(dTimeAcc / currentTween.duration, 2);
-                SetColor(Color.Lerp(GetStartColor(), GetEndColor(), val3));
+                float acceleratedPercent = Mathf.Pow(dTimeAcc / currentTween.duration, 2);
+                SetColor(Color.Lerp(GetStartColor(), GetEndColor(), acceleratedPercent));
                 CheckEndTween();
                 break;
             }
