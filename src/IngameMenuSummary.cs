@@ -139,7 +139,7 @@ public class IngameMenuSummary : MonoBehaviour
 
     private void OnItemSelected(MenuListItem item)
     {
-        MonsterMenuItem villageMonster = item.GetComponent<MonsterMenuItem>();
+        MonsterMenuItem pickedMonster = item.GetComponent<MonsterMenuItem>();
 
         // With the party entry chosen in the base menu a selection starts or completes a swap;
         // otherwise the monster is handed back to the base menu and this list locks.
@@ -147,7 +147,7 @@ public class IngameMenuSummary : MonoBehaviour
         {
             if (selectedMonster != null)
             {
-                if (selectedMonster.GetMonster() == villageMonster.GetMonster()) // Deselect if selected monster was selected again
+                if (selectedMonster.GetMonster() == pickedMonster.GetMonster()) // Deselect if selected monster was selected again
                 {
                     selectedMonster.SetPreselected(false);
                     selectedMonster = null;
@@ -155,13 +155,13 @@ public class IngameMenuSummary : MonoBehaviour
                 else // Actually swap monsters
                 {
                     Monster tempMonster = selectedMonster.GetMonster();
-                    selectedMonster.SetMonster(villageMonster.GetMonster(), true);
+                    selectedMonster.SetMonster(pickedMonster.GetMonster(), true);
                     selectedMonster.SetPreselected(false);
-                    villageMonster.SetMonster(tempMonster, true);
+                    pickedMonster.SetMonster(tempMonster, true);
 
                     // Flash animation for both monsters
                     OpeningAnim.AnimateElement(selectedMonster.gameObject, 0);
-                    OpeningAnim.AnimateElement(villageMonster.gameObject, 0);
+                    OpeningAnim.AnimateElement(pickedMonster.gameObject, 0);
 
                     selectedMonster = null;
 
@@ -176,14 +176,14 @@ public class IngameMenuSummary : MonoBehaviour
             }
             else
             {
-                selectedMonster = villageMonster;
+                selectedMonster = pickedMonster;
                 selectedMonster.SetPreselected(true);
             }
         }
         else
         {
             MenuList.SetLocked(true);
-            UIController.Instance.IngameMenu.BaseMenu.MonsterSelected(villageMonster.GetMonster());
+            UIController.Instance.IngameMenu.BaseMenu.MonsterSelected(pickedMonster.GetMonster());
         }
     }
 

@@ -36,11 +36,11 @@ public class JumpingMonster : MonoBehaviour {
             // default.
             Timer.StartTimer(gameObject, JumpDuration + JumpMinDelay, StartJump);
             float posDiff = transform.localPosition.x - originPosition.x;
-            float maxDirection = Mathf.Abs(direction > 0 ? JumpRange.Max : JumpRange.Min);
+            float maxDistance = Mathf.Abs(direction > 0 ? JumpRange.Max : JumpRange.Min);
 
             // Turns around when the next hop would leave JumpRange measured from the spawn point,
             // so the monster stays within about -40 to 40.
-            if (Mathf.Abs(posDiff + JumpReach * direction) > maxDirection) {
+            if (Mathf.Abs(posDiff + JumpReach * direction) > maxDistance) {
                 direction *= -1;
                 sprite.FlipX = !sprite.FlipX;
             }

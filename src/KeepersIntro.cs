@@ -41,11 +41,11 @@ public class KeepersIntro : MonoBehaviour {
             ColorTween.StartTween(keeper, GameDefines.Gray, GameDefines.GrayZeroA, 1, ColorTween.Type.Linear, 0);
         }
 
-        foreach (GameObject keeper in Familiars) {
-            ColorTween.StartTween(keeper, GameDefines.Gray, GameDefines.GrayZeroA, 1, ColorTween.Type.Linear, 0);
+        foreach (GameObject familiar in Familiars) {
+            ColorTween.StartTween(familiar, GameDefines.Gray, GameDefines.GrayZeroA, 1, ColorTween.Type.Linear, 0);
             // Particle systems are stopped so their particles do not stay visible once the sprites
             // fade.
-            foreach (ParticleSystem sys in keeper.transform.GetComponentsInChildren<ParticleSystem>()) {
+            foreach (ParticleSystem sys in familiar.transform.GetComponentsInChildren<ParticleSystem>()) {
                 sys.Stop();
             }
         }
