@@ -341,8 +341,7 @@ public class CombatController : MonoBehaviour
 			}
 				
 			enemy.StartCombat(i);
-			MonsterAI ai = enemyMonster.AddComponent<MonsterAI>();
-			enemy.AI = ai;
+			enemy.AI = enemyMonster.AddComponent<MonsterAI>();
 			i++;
 		}
 
