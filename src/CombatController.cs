@@ -1068,7 +1068,7 @@ public class CombatController : MonoBehaviour
 		combatUi.VictoryScreen.StopVictoryScreen();
 		for (int i = 0; i < PlayerMonsters.Count; i++)
 		{
-			ColorTween.StartTween(PlayerMonsters[i].gameObject, Color.gray, new Color(0.5f, 0.5f, 0.5f, 0f), EndCombatDuration);
+			ColorTween.StartTween(PlayerMonsters[i].gameObject, Color.gray, GameDefines.GrayZeroA, EndCombatDuration);
 		}
 	}
 

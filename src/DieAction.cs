@@ -65,7 +65,7 @@ public class DieAction : ScriptAction
 			if (clipProgress >= 1)
 			{
 				spr.clipTopRight = Vector2.one;
-				spr.color = new Color(1, 1, 1, 0);
+				spr.color = GameDefines.WhiteZeroA;
 				target.gameObject.SetActive(false);
 				// Dropping the reference lets the effect's auto destroyer remove it on its own.
 				dyingParticle = null;

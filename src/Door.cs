@@ -26,7 +26,7 @@ public class Door : Interactable {
             ColorTween.StartTween(gameObject, Color.gray, Color.white, 0.2f, ColorTween.Type.Linear, 0, true);
             // Fades from gray to white over 0.2 s, then to transparent over 0.3 s. The lock is
             // hidden at 0.2 s and the door destroyed at 0.5 s, when the fade ends.
-            ColorTween.QueueTween(gameObject, Color.white, new Color(1, 1, 1, 0), 0.3f, ColorTween.Type.Linear, 0.2f, true);
+            ColorTween.QueueTween(gameObject, Color.white, GameDefines.WhiteZeroA, 0.3f, ColorTween.Type.Linear, 0.2f, true);
             Timer.StartTimer(gameObject, 0.2f, HideLock);
             Timer.StartTimer(gameObject, 0.5f, Disappear);
             // Recorded as activated at once, so the door stays gone after a reload even if the
