@@ -53,10 +53,10 @@ public class CombatItemMenu : MonoBehaviour {
     }
 
     protected void OnItemSelected(MenuListItem item) {
-        var consumable = (InventoryItem)item.Displayable;
+        var inventoryItem = (InventoryItem)item.Displayable;
         // The list is locked so a second choice cannot be made while the chosen item's action is
         // being targeted.
         MenuList.SetLocked(true);
-        CombatController.Instance.SelectAction(consumable.CombatConsumable.EffectAction.GetComponent<BaseAction>());
+        CombatController.Instance.SelectAction(inventoryItem.CombatConsumable.EffectAction.GetComponent<BaseAction>());
     }
 }
