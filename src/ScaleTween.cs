@@ -155,14 +155,14 @@ public class ScaleTween : MonoBehaviour
                 }
                 break;
             case Type.PulseOnce:
-                float progress = dTimeAcc / currentTween.duration;
-                if(progress < 0.5f)
+                float percent = dTimeAcc / currentTween.duration;
+                if(percent < 0.5f)
                 {
-                    transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, progress * 2);
+                    transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, percent * 2);
                 }
                 else
                 {
-                    transform.localScale = Vector3.Lerp(currentTween.endScale, currentTween.startScale, (progress - 0.5f) * 2);
+                    transform.localScale = Vector3.Lerp(currentTween.endScale, currentTween.startScale, (percent - 0.5f) * 2);
                 }
                 if(dTimeAcc >= currentTween.duration)
                 {
@@ -170,12 +170,12 @@ public class ScaleTween : MonoBehaviour
                 }
                 break;
             case Type.PulseEndless:
-                float pulse = 0.5f - 0.5f * Mathf.Cos(dTimeAcc / currentTween.duration * Mathf.PI * 2.0f);
-                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, pulse);
+                float pulsePercent = 0.5f - 0.5f * Mathf.Cos(dTimeAcc / currentTween.duration * Mathf.PI * 2.0f);
+                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, pulsePercent);
                 break;     
             case Type.Accelerated:
-                float easedIn = Mathf.Pow(dTimeAcc / currentTween.duration, 2);
-                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, easedIn);
+                float acceleratedPercent = Mathf.Pow(dTimeAcc / currentTween.duration, 2);
+                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, acceleratedPercent);
                 if(dTimeAcc >= currentTween.duration)
                 {
                     EndTween();
@@ -184,8 +184,8 @@ public class ScaleTween : MonoBehaviour
             case Type.Decelerated:
                 // Cubic ease-out, stronger than PositionTween's quadratic. At p=0.5 it has covered
                 // 87.5% of the distance.
-                float easedOut = 1 - Mathf.Pow(1 - (dTimeAcc / currentTween.duration), 3);
-                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, easedOut);
+                float deceleratedPercent = 1 - Mathf.Pow(1 - (dTimeAcc / currentTween.duration), 3);
+                transform.localScale = Vector3.Lerp(currentTween.startScale, currentTween.endScale, deceleratedPercent);
                 if(dTimeAcc >= currentTween.duration)
                 {
                     EndTween();
